@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class AmmoClip {
+	public int amount;
+	public AmmoType ammoType;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class GameFadeScreen : MonoBehaviour
+{
+	void Start()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class GameUIPanel : MonoBehaviour {
+	
+	void Start () {
+	
+	}
+}

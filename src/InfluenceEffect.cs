@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class InfluenceEffect : MonoBehaviour {
+	public int amount;
+	
+	public InfluenceType influenceType;
+	
+	public string MethodName;
+}

@@ -1,0 +1,22 @@
+/*
+ * Pressing L saves a screenshot under the first screenshotN.png name, counting up, for which
+ * File.Exists finds no file.
+ */
+using UnityEngine;
+using System.IO;
+
+public class TakeScreenshot : MonoBehaviour {
+	
+	int screenshotCount;
+	
+	void Update () {
+		if (Input.GetKeyDown("l")){
+			string name;
+			do {
+				screenshotCount++;
+				name = "screenshot" + screenshotCount + ".png"; 
+			} while (File.Exists(name));
+			Application.CaptureScreenshot(name);
+		}
+	}
+}
