@@ -8,7 +8,8 @@ public enum BonusType
 	Nitro,
 	Repair,
 	Rocket,
-	Shield
+	Shield,
+	SimpleMissile
 }
 
 public class BasicBonus : MonoBehaviour

@@ -1,0 +1,5 @@
+public enum AmmoType
+{
+	HomingMissile,
+	FrozenMissile
+}

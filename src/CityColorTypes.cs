@@ -1,0 +1,11 @@
+public enum CityColorTypes
+{
+    Brown,
+    Blue,
+    Red,
+    Dark,
+    Yellow,
+    White,
+    Gray,
+    Green
+}

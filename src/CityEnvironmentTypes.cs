@@ -1,0 +1,5 @@
+public enum CityEnvironmentTypes
+{
+    Ground,
+    OuterSpace
+}

@@ -1,0 +1,5 @@
+public enum DemoModeTypes
+{
+    GroundCityMode,
+    SpaceCityMode
+}

@@ -1,0 +1,6 @@
+public enum SizeTypes
+{
+    Small,
+    Medium,
+    Large
+}

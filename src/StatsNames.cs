@@ -1,0 +1,7 @@
+public enum StatsNames
+{
+	Armor,
+	Engine,
+	Guns,
+	Nitro
+}
