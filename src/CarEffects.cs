@@ -47,7 +47,7 @@ public class CarEffects : MonoBehaviour
         {
             NotificationCenter.DefaultCenter.PostNotification(this, shieldActivatedNotification);
             int shieldsTime = PlayerPrefs.GetInt("shields", 0);
-            PlayerPrefs.SetInt("shields", shieldsTime);
+            PlayerPrefs.SetInt("shields", shieldsTime + 1);
         }
 
         shieldEffectObject.SetActive(true);

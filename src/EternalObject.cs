@@ -1,6 +1,6 @@
 /*
- * Looks in the scene for an object with this object's name; if none is found it survives scene
- * loads, and otherwise it destroys itself.
+ * Looks in the scene for an object with this object's name; if none but this one is found it
+ * survives scene loads, and otherwise it destroys itself.
  */
 using UnityEngine; 
 
@@ -18,7 +18,7 @@ public class EternalObject : MonoBehaviour
 
         GameObject existingObject = GameObject.Find(gameObject.name);
 
-        if (existingObject == null)
+        if (existingObject == null || existingObject == gameObject)
         {
             DontDestroyOnLoad(gameObject);
         }

@@ -60,7 +60,7 @@ public class FreezeEffect: MonoBehaviour {
 		}
 		if (vehicle.ControlledByPlayer) {
 			int count = PlayerPrefs.GetInt("Freezers", 0);
-			PlayerPrefs.SetInt("Freezers", count);
+			PlayerPrefs.SetInt("Freezers", count + 1);
 			NotificationCenter.DefaultCenter.PostNotification(this, FreezeNotification);
 		}
 		isActivated = true;

@@ -527,7 +527,7 @@ public class GameFlowController : MonoBehaviour
             if (car.ControlledByPlayer)
             {
                 int games = PlayerPrefs.GetInt("Games", 0);
-                PlayerPrefs.SetInt("Games", games);
+                PlayerPrefs.SetInt("Games", games + 1);
                 NotificationCenter.DefaultCenter.PostNotification(this, LapFinishedNotification);
                 lapLabel.text = car.currentLap + "/" + laps;
             }
