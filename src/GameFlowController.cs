@@ -341,7 +341,7 @@ public class GameFlowController : MonoBehaviour
         }
 
         // Halves the volume that GetMusicVolume returns for the countdown, so 0.8 becomes 0.4.
-        soundOptions.ChangeMusicVolume(soundOptions.GetMusicVolume()*0.5f);
+        soundOptions.ChangeMusicVolumeTemporary(soundOptions.GetMusicVolume()*0.5f);
         soundOptions.StartMusic();
     }
 	
@@ -361,7 +361,7 @@ public class GameFlowController : MonoBehaviour
         // Applies the same before/after-start rule when the music volume setting changes.
         if (!afterStart)
         {
-            soundOptions.ChangeMusicVolume(soundOptions.GetMusicVolume() * 0.5f);
+            soundOptions.ChangeMusicVolumeTemporary(soundOptions.GetMusicVolume() * 0.5f);
         } else 
         {
             soundOptions.ChangeMusicVolume(soundOptions.musicVolume);

@@ -50,6 +50,7 @@ public class GameTutorial : MonoBehaviour
 			PlayerPrefs.SetInt("FirstTimeTutorRun", 0);
 			
 			gameScreens.ShowTutorial();
+			gameController.StartCountDown();
 			
 		}
 		else

@@ -617,6 +617,9 @@ public class SimpleVehicle : MonoBehaviour {
         }
 	}
     void UpdatePlaceOnTrack() {
+        if (isFinished) {
+            return;
+        }
         int wp = PreviousWPIndex();
         estimateDistance = currentLap * 100000+ wp * 1000 + distanceFromPreviousWP;
         int curVehInd = 0;

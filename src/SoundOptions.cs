@@ -143,7 +143,7 @@ public class SoundOptions : MonoBehaviour {
 			{
 				currSfxVol += Time.deltaTime;
 				
-				ChangeSfxVolume(currSfxVol);
+				ChangeSfxVolumeTemporary(currSfxVol);
 				
 				if (currSfxVol > sfxVolBackup)
 				{
@@ -155,7 +155,7 @@ public class SoundOptions : MonoBehaviour {
 			{
 				currMusVol += Time.deltaTime;
 			
-				ChangeMusicVolume(currMusVol);
+				ChangeMusicVolumeTemporary(currMusVol);
 				
 				if (currMusVol > musicVolBackup)
 				{
@@ -184,6 +184,7 @@ public class SoundOptions : MonoBehaviour {
 	{
 		ChangeMusicVolume(newValue);
 		PlayerPrefs.SetFloat(musicVolumePrefName, newValue);
+		NotificationCenter.DefaultCenter.PostNotification(this, musicChangeNotification);
 	}
 	
 	// set variable and global sound vol
