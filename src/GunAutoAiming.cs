@@ -113,6 +113,7 @@ public class GunAutoAiming : MonoBehaviour
 
 	public void CountDownFinished() {
 		isActive = true;
+		StartTracking();
 	}
 	
 	private void Aim()

@@ -163,7 +163,9 @@ public class SimpleVehicle : MonoBehaviour {
         }
 		effectsSound.clip = crashSound;
         rigidbody.maxAngularVelocity = normalMaxAngleVelocity;
-        NotificationCenter.DefaultCenter.AddObserver(this,"KillAnimationEnded");
+        if (ControlledByPlayer) {
+            NotificationCenter.DefaultCenter.AddObserver(this,"KillAnimationEnded");
+        }
         
         GameObject speedArrowObj = GameObject.Find("ArrowOffset");
         if (speedArrowObj != null) { 
