@@ -584,6 +584,13 @@ namespace Host
 			r.flow.AddComponent<ScreenShot>();
 			r.flow.AddComponent<TakeScreenshot>();
 
+			var stats = Obj("PlayerStats").AddComponent<PlayerStats>();
+			stats.Entries = new[]
+			{
+				Stat(StatsNames.Armor, 0f, 10f, 20f, 30f), Stat(StatsNames.Engine, 150f, 165f, 180f, 200f),
+				Stat(StatsNames.Guns, 100f, 125f, 150f, 200f), Stat(StatsNames.Nitro, 5f, 6f, 7f, 8f)
+			};
+
 			var score = Obj("Score").AddComponent<ScoreCollector>();
 			score.killLabel = Label(score.gameObject, "Kills", "");
 			score.scoreLabel = Label(score.gameObject, "Score", "");
@@ -601,6 +608,12 @@ namespace Host
 			follow.flyThroughAnimation = cameraGo.GetComponent<Animation>();
 			var marker = GameObject.Find("Race HUD").transform.Find("Player Marker").GetComponent<posBar>();
 			marker.actorPos = r.player.transform;
+		}
+
+		/// <summary>An upgradable stat: its value at each level and what each level costs.</summary>
+		static PlayerStats.StatsEntry Stat(StatsNames name, params float[] values)
+		{
+			return new PlayerStats.StatsEntry { statName = name, values = values, costs = new[] { 0f, 100f, 250f, 500f }, valueSign = "" };
 		}
 
 		/// <summary>What stands beside the track: signal lights, billboards and turning props.</summary>
