@@ -10,6 +10,7 @@ namespace Host
 	{
 		static void CityDemo()
 		{
+			// The kept LoadingScreen of the game looks for the loaded scene's "Screens".
 			Obj("Screens");
 			var rig = Obj("Camera Rig");
 			var camera = Cam("Main Camera", rig, true);

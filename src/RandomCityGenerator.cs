@@ -82,6 +82,8 @@ public class RandomCityGenerator : MonoBehaviour {
             Rows = rowsIn;
             Collums = collumsIn;
         }
+
+        GenerateRandomCity();
     }
 
     public void ChangeEnvironment()
