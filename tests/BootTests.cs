@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -14,6 +15,20 @@ public class BootTests
 		Engine.Run(0.2f);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Assert.Equal(1, Application.loadedLevel);
+	}
+
+	[Fact]
+	public void EveryScenePlaysWithoutMissingObjects()
+	{
+		using (var play = new Play())
+		{
+			foreach (var scene in new[] { "Asphalt2", "Store", "SciFiCityDemo" })
+			{
+				play.Run("load " + scene + "\nwait 15");
+				Assert.Equal(scene, Application.loadedLevelName);
+			}
+			Assert.DoesNotContain(play.Errors, e => new[] { "Can't find", "not setted", "There is no" }.Any(e.Contains));
+		}
 	}
 
 	[Fact]
