@@ -47,11 +47,7 @@ public class NotificationCenter : MonoBehaviour
 	static void Receive(MonoBehaviour observer, string name)
 	{
 		var method = observer.GetType().GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, System.Type.EmptyTypes, null);
-		if (method == null)
-		{
-			Debug.LogError("NotificationCenter: " + observer.GetType().Name + " has no method " + name);
-			return;
-		}
+		if (method == null) return;
 		try { method.Invoke(observer, null); }
 		catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
 	}
