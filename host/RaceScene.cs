@@ -329,7 +329,14 @@ namespace Host
 			vehicle.waypointContainer = r.waypoints;
 			vehicle.carsContainer = r.cars;
 			vehicle.trackData = r.track;
-			vehicle.fakeMaxSpeed = 150f;
+			vehicle.fakeMaxSpeed = 140f;
+			if (player)
+			{
+				// The player car prefab's values, which the store's bars also start from.
+				vehicle.dragCoeff = 200f;
+				vehicle.EngineTorque = 300f;
+				vehicle.mobileStearingCoeff = 35f;
+			}
 			vehicle.FakeGearRatio = new System.Collections.Generic.List<float> { 0f, 0.2f, 0.4f, 0.6f, 0.8f, 1f };
 			vehicle.GearRatio = new System.Collections.Generic.List<float> { 2.9f, 2.1f, 1.6f, 1.2f, 1f };
 			vehicle.torqueChangingCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
@@ -396,6 +403,7 @@ namespace Host
 			gun.shootAudioSource = Audio(gunGo, Clip("GunShot", 0.2f));
 			gun.shootSound = Clip("GunShot", 0.2f);
 			gun.bulletSpeed = 150f;
+			gun.damage = 4f;
 			gun.hitCollisionMask = 1 << VehicleLayer;
 
 			if (player)

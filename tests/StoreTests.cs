@@ -323,9 +323,9 @@ public class StoreTests
 
 			play.Run("load Asphalt2\nwait 0.1");
 			var player = Play.Get<SimpleVehicle>("Cars/PlayerCarBasic");
-			Assert.Equal(140f, player.dragCoeff);
-			Assert.Equal(15f, player.mobileStearingCoeff);
-			Assert.Equal(600f, player.EngineTorque);
+			Assert.Equal(240f, player.dragCoeff);
+			Assert.Equal(50f, player.mobileStearingCoeff);
+			Assert.Equal(300f, player.EngineTorque);
 			Assert.Equal(100f, Play.Get<SimpleVehicle>("Cars/Bot1").dragCoeff);
 		}
 	}
@@ -421,6 +421,13 @@ public class StoreTests
 
 			PlayerPrefs.SetInt("purchaseStateEngine", 0);
 			PlayerPrefs.SetInt("purchaseStateArmor", 0);
+			PlayerPrefs.SetInt("purchaseStateNitrous", 1);
+			PlayerPrefs.SetInt("purchaseStateMachinegun", 1);
+			play.Run("load Asphalt2\nwait 5");
+			AssertBalance(150f, 16f, 100f, 10f);
+
+			PlayerPrefs.SetInt("purchaseStateNitrous", 0);
+			PlayerPrefs.SetInt("purchaseStateMachinegun", 0);
 			PlayerPrefs.SetInt("purchaseStateGodmode", 1);
 			play.Run("load Asphalt2\nwait 5");
 			AssertBalance(180f, 16f, 200f, 10f);
