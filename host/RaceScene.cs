@@ -149,6 +149,7 @@ namespace Host
 			hud.cullingMask = 1 << GuiLayer;
 			r.hudCamera.AddComponent<UICamera>();
 			r.panel2D = Obj("UIPanel - 2D UI", r.hudCamera);
+			r.panel2D.transform.localScale = Vector3.one * (2f / Screen.height);
 			var menuCamera = Obj("Menu Camera").AddComponent<Camera>();
 			menuCamera.enabled = false;
 			var screens = r.screens.AddComponent<GameScreensController>();
@@ -395,7 +396,7 @@ namespace Host
 			var weapons = Obj("Weapons", car, new Vector3(0f, 0.8f, 0f));
 			var gunGo = Obj("MachineGun", weapons);
 			var gun = gunGo.AddComponent<MachineGun>();
-			gun.firehole = Obj("Firehole", gunGo, new Vector3(0f, 0f, 2.5f)).transform;
+			gun.firehole = Obj("Firehole", gunGo, new Vector3(0f, -0.3f, 4f)).transform;
 			gun.muzzleFlashGO = Obj("MuzzleFlash", gunGo, new Vector3(0f, 0f, 2.6f));
 			gun.muzzleFlashGO.layer = FxLayer;
 			Visual(gun.muzzleFlashGO);
@@ -413,7 +414,7 @@ namespace Host
 				gun.ammoLabel = r.ui.transform.Find("Ammo").GetComponent<UILabel>();
 				var launcherGo = Obj("RocketLauncher", weapons);
 				var launcher = launcherGo.AddComponent<RocketLauncher>();
-				launcher.firehole = Obj("Firehole", launcherGo, new Vector3(0f, 0.5f, 2.5f)).transform;
+				launcher.firehole = Obj("Firehole", launcherGo, new Vector3(0f, -0.3f, 4f)).transform;
 				launcher.shootAudioSource = Audio(launcherGo, Clip("RocketLaunch", 0.5f));
 				launcher.shootSound = Clip("RocketLaunch", 0.5f);
 				launcher.isManualShooting = true;
@@ -605,7 +606,7 @@ namespace Host
 
 			var sfx = Obj("PlayerSFX").AddComponent<PlayerSFX>();
 			foreach (var field in typeof(PlayerSFX).GetFields().Where(f => f.FieldType == typeof(AudioClip)))
-				field.SetValue(sfx, Clip(field.Name, 1f));
+				field.SetValue(sfx, Clip(field.Name, 0.6f));
 
 			var cameraGo = r.camera.gameObject;
 			var follow = cameraGo.AddComponent<AsphaltCamera>();
@@ -640,6 +641,9 @@ namespace Host
 			var windmill = Obj("Windmill", scenery, TrackPoint(6) + new Vector3(30f, 0f, 0f));
 			Visual(windmill);
 			windmill.AddComponent<SimpleRotation>();
+			var barrier = Obj("Barrier", scenery, TrackPoint(3) + new Vector3(0f, 0f, 14f));
+			barrier.tag = "Obstacle";
+			Box(barrier, new Vector3(6f, 3f, 2f), false);
 			var road = Obj("Road", scenery);
 			road.AddComponent<MeshFilter>();
 			Visual(road);
