@@ -20,10 +20,7 @@ public class UILabel : UIWidget
 	public string text { get { return mText; } set { mText = value ?? ""; } }
 }
 
-public class UISprite : UIWidget
-{
-	public string spriteName = "";
-}
+public class UISprite : UIWidget { }
 
 public class UISlider : MonoBehaviour
 {

@@ -59,8 +59,6 @@ namespace UnityEngine
 			scenes.Add(new KeyValuePair<string, Action>(name, builder));
 		}
 
-		public static IEnumerable<string> SceneNames { get { return scenes.Select(s => s.Key); } }
-
 		internal static void RequestLoad(string name) { pendingLevel = name; }
 
 		/// <summary>Loads a scene at once: the old scene's roots go (but those kept by

@@ -70,7 +70,6 @@ namespace UnityEngine
 		}
 
 		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
 		public static Object[] FindObjectsOfType(Type type)
 		{
@@ -100,9 +99,6 @@ namespace UnityEngine
 		public Collider collider { get { return owner.collider; } }
 		public Camera camera { get { return owner.camera; } }
 		public AudioSource audio { get { return owner.audio; } }
-		public Animation animation { get { return owner.animation; } }
-		public Light light { get { return owner.light; } }
-		public ParticleEmitter particleEmitter { get { return owner.particleEmitter; } }
 
 		public bool CompareTag(string t) { return owner.CompareTag(t); }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
@@ -137,7 +133,5 @@ namespace UnityEngine
 				Engine.EnabledChanged(this);
 			}
 		}
-
-		public bool isActiveAndEnabled { get { return isEnabled && owner.activeInHierarchy; } }
 	}
 }

@@ -14,7 +14,7 @@ namespace UnityEngine
 	{
 		public Vector3 velocity, angularVelocity, centerOfMass;
 		public float mass = 1f, drag, angularDrag = 0.05f, maxAngularVelocity = 7f;
-		public bool isKinematic, useGravity = true;
+		public bool isKinematic;
 
 		static Vector3 Change(Vector3 force, ForceMode mode, float mass)
 		{
@@ -28,7 +28,6 @@ namespace UnityEngine
 		}
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { if (!isKinematic) velocity += Change(force, mode, mass); }
-		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(force), mode); }
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { if (!isKinematic) angularVelocity += Change(torque, mode, mass); }
 		public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { AddTorque(transform.TransformDirection(torque), mode); }
 
@@ -108,9 +107,7 @@ namespace UnityEngine
 
 	public struct WheelHit
 	{
-		public Vector3 point, normal;
-		public float forwardSlip, sidewaysSlip;
-		public Collider collider;
+		public float sidewaysSlip;
 	}
 
 	public class WheelCollider : Collider
@@ -231,11 +228,6 @@ namespace UnityEngine
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Raycast(new Ray(origin, direction), out _, distance, layerMask);
 		}
 
 		/// <summary>The nearest collider whose bounds the ray enters within the distance; a ray that

@@ -12,7 +12,8 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60f, orthographicSize = 5f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
+
+		public float fieldOfView = 60f, orthographicSize = 5f, nearClipPlane = 0.3f;
 		public bool orthographic, useOcclusionCulling = true;
 		public int cullingMask = -1;
 
@@ -72,8 +73,6 @@ namespace UnityEngine
 		public Material material { get { return ownMaterial ?? (ownMaterial = sharedMaterial != null ? new Material(sharedMaterial) : new Material(name)); } set { ownMaterial = value; } }
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 	}
-
-	public class MeshRenderer : Renderer { }
 
 	public class TrailRenderer : Renderer
 	{
@@ -281,10 +280,7 @@ namespace UnityEngine
 		float clipTime;
 
 		public void AddClip(AnimationClip clip, string newName) { clips[newName] = clip; }
-		public bool isPlaying { get { return playing != null; } }
-		public bool IsPlaying(string name) { return playing == name; }
 		public void Rewind(string name) { if (playing == name) clipTime = 0f; }
-		public void Stop() { playing = null; }
 
 		public bool Play(string animation, PlayMode mode = PlayMode.StopSameLayer)
 		{

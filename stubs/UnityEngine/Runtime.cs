@@ -24,7 +24,6 @@ namespace UnityEngine
 		static string data = Path.Combine(Environment.CurrentDirectory, "Data");
 
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool isPlaying { get { return true; } }
 		public static string loadedLevelName { get { return Engine.loadedLevelName; } }
 		public static int loadedLevel { get { return Engine.loadedLevel; } }
 		public static bool isLoadingLevel { get { return Engine.isLoadingLevel; } }
@@ -47,7 +46,7 @@ namespace UnityEngine
 		public static void RegisterLogCallback(LogCallback handler) { logHandler = handler; }
 	}
 
-	public enum LogType { Error, Assert, Warning, Log, Exception }
+	public enum LogType { Error, Warning, Log, Exception }
 
 	public static class Debug
 	{
@@ -137,7 +136,6 @@ namespace UnityEngine
 		}
 
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { changed |= values.Remove(key); }
 		public static void DeleteAll() { values.Clear(); changed = true; }
 		public static void Save() { changed = true; SaveIfChanged(); }
 
@@ -149,7 +147,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum KeyCode { None, Escape, Return, Space, F1, F2, A, G, K, L, Y }
+	public enum KeyCode { Escape, F1 }
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
@@ -171,14 +169,11 @@ namespace UnityEngine
 
 		public static bool GetKeyDown(string name) { return down.Contains(name.ToLowerInvariant()); }
 		public static bool GetKeyUp(string name) { return up.Contains(name.ToLowerInvariant()); }
-		public static bool GetKey(string name) { return held.Contains(name.ToLowerInvariant()); }
 		public static bool GetKeyDown(KeyCode key) { return GetKeyDown(key.ToString()); }
 		public static bool GetKeyUp(KeyCode key) { return GetKeyUp(key.ToString()); }
-		public static bool GetKey(KeyCode key) { return GetKey(key.ToString()); }
 
 		public static int touchCount { get { return touch.HasValue ? 1 : 0; } }
 		public static Touch[] touches { get { return touch.HasValue ? new[] { touch.Value } : new Touch[0]; } }
-		public static Touch GetTouch(int index) { return touches[index]; }
 
 		/// <summary>Pressed for the next frame, released (GetKeyUp) the frame after.</summary>
 		public static void PressKey(string name)

@@ -33,10 +33,11 @@ namespace UnityEngine
 		static IEnumerable<FieldInfo> Fields(Type type)
 		{
 			bool script = typeof(MonoBehaviour).IsAssignableFrom(type);
-			var stop = script ? typeof(MonoBehaviour) : typeof(Component).IsAssignableFrom(type) ? typeof(Component) : typeof(object);
+			bool builtIn = !script && typeof(Component).IsAssignableFrom(type);
+			var stop = script ? typeof(MonoBehaviour) : builtIn ? typeof(Component) : typeof(object);
 			for (var t = type; t != null && t != stop; t = t.BaseType)
 				foreach (var f in t.GetFields(Declared))
-					if (!script && typeof(Component).IsAssignableFrom(type) || IsSerialized(f))
+					if (builtIn || IsSerialized(f))
 						yield return f;
 		}
 

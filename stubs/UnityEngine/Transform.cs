@@ -90,12 +90,6 @@ namespace UnityEngine
 
 		public Transform FindChild(string name) { return Find(name); }
 
-		public bool IsChildOf(Transform other)
-		{
-			for (var t = this; t != null; t = t.parentTransform) if (t == other) return true;
-			return false;
-		}
-
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public Vector3 TransformPoint(Vector3 p)
