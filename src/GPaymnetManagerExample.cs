@@ -8,10 +8,10 @@ using UnityEngine;
 
 public class GPaymnetManagerExample
 {
-    public const string COINS_PACK_1 = "com.zalnotra.fastcarwarrace3d.1";
-    public const string COINS_PACK_2 = "com.zalnotra.fastcarwarrace3d.2";
-    public const string COINS_PACK_3 = "com.zalnotra.fastcarwarrace3d.3";
-    public const string REMOVE_ADS = "com.zalnotra.fastcarwarrace3d.4";
+    private const string COINS_PACK_1 = "com.zalnotra.fastcarwarrace3d.1";
+    private const string COINS_PACK_2 = "com.zalnotra.fastcarwarrace3d.2";
+    private const string COINS_PACK_3 = "com.zalnotra.fastcarwarrace3d.3";
+    private const string REMOVE_ADS = "com.zalnotra.fastcarwarrace3d.4";
 
     public static bool isInited = false;
 
