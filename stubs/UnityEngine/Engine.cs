@@ -108,6 +108,9 @@ namespace UnityEngine
 			loadedLevel = -1;
 			QuitRequested = false;
 			AudioListener.volume = 1f;
+			Screen.sleepTimeout = SleepTimeout.SystemSetting;
+			Application.targetFrameRate = -1;
+			RenderSettings.skybox = null;
 			Physics.Clear();
 			Input.Clear();
 			GUI.Clear();
