@@ -46,6 +46,8 @@ namespace Host
 			demo.ShowChangeCitySizeButton = true;
 			demo.ShowChangeDemoModeButton = true;
 			demo.ShowChangeLayoutGridSizeButton = true;
+			demo.ShowChangeCityWidthButton = true;
+			demo.ShowChangeCityHeightButton = true;
 
 			Obj("Antenna", null, new Vector3(0f, 10f, 0f)).AddComponent<SciFiCity_RotationScript>();
 			var watcher = Obj("Watcher", null, new Vector3(5f, 3f, 5f)).AddComponent<SciFiCity_LookAt>();

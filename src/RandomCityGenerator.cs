@@ -82,8 +82,6 @@ public class RandomCityGenerator : MonoBehaviour {
             Rows = rowsIn;
             Collums = collumsIn;
         }
-
-        GenerateRandomCity();
     }
 
     public void ChangeEnvironment()

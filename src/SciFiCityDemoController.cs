@@ -244,6 +244,18 @@ public class SciFiCityDemoController : MonoBehaviour
                     MainCityGenerator.CycleSquareDimensions();
                     UpdateCameraPosition(MainCityGenerator.CurrentSize);
                 }
+
+                // Cycle city width
+                if (ShowChangeCityWidthButton && GUI.Button(new Rect(10, 290, 180, 30), "City Width: " + MainCityGenerator.Rows.ToString()))
+                {
+                    MainCityGenerator.ChangeCityWidth();
+                }
+
+                // Cycle city height
+                if (ShowChangeCityHeightButton && GUI.Button(new Rect(10, 325, 180, 30), "City Height: " + MainCityGenerator.Collums.ToString()))
+                {
+                    MainCityGenerator.ChangeCityHeight();
+                }
             }
         }
     }

@@ -174,27 +174,48 @@ public class CityTests
 		}
 	}
 
+	/// <summary>The generator's layout rule: streets every third line and column up to the fifteenth.</summary>
+	static string Layout(int rows, int collums)
+	{
+		string layout = "";
+		for (int i = 0; i < collums; i++)
+		{
+			for (int j = 0; j < rows; j++)
+			{
+				bool line = i % 3 == 0 && i < 18, column = j % 3 == 0 && j < 18;
+				layout += line && column ? "3" : line ? "1" : column ? "2" : "0";
+			}
+			layout += "\n";
+		}
+		return layout;
+	}
+
 	[Fact]
-	public void WidthHeightAndCustomOptionsReshapeTheGrid()
+	public void WidthHeightButtonsAndCustomOptionsReshapeTheGrid()
 	{
 		using (var play = Demo())
 		{
-			City.ChangeCityWidth();
-			Assert.Equal(19, City.Rows);
-			Assert.Equal(16 * 19, City.CityGOs.Count);
-			Assert.Equal("3113113113113113111", City.CityLayoutString.Split('\n')[0]);
-			City.ChangeCityWidth();
-			City.ChangeCityHeight();
-			City.ChangeCityHeight();
-			Assert.Equal(3, City.Rows);
-			Assert.Equal(3, City.Collums);
-			Assert.Equal("311\n200\n200\n", City.CityLayoutString);
-			play.Run("wait 0.1");
-			Assert.Equal(9, City.transform.childCount);
+			foreach (var rows in new[] { 19, 3, 6 })
+			{
+				play.Run("gui City Width: " + City.Rows + "\nwait 0.1");
+				Assert.Equal(rows, City.Rows);
+				Assert.Equal(Layout(rows, 16), City.CityLayoutString);
+				Assert.Equal(rows * 16, City.transform.childCount);
+			}
+			foreach (var collums in new[] { 19, 3, 6 })
+			{
+				play.Run("gui City Height: " + City.Collums + "\nwait 0.1");
+				Assert.Equal(collums, City.Collums);
+				Assert.Equal(Layout(6, collums), City.CityLayoutString);
+				Assert.Equal(6 * collums, City.transform.childCount);
+			}
 
 			City.SetupCityOptions(CityColorTypes.Red, CityEnvironmentTypes.OuterSpace, LayoutGridSizeTypes.Medium_8x8, false, 2, 2);
-			Assert.Equal(64, City.CityGOs.Count);
+			Assert.Equal(8, City.Rows);
+			Assert.Equal(8, City.Collums);
+			Assert.Equal(36, City.CityGOs.Count);
 			City.SetupCityOptions(CityColorTypes.Red, CityEnvironmentTypes.OuterSpace, LayoutGridSizeTypes.Medium_8x8, true, 5, 7);
+			City.GenerateRandomCity();
 			Assert.Equal(35, City.CityGOs.Count);
 			play.Run("wait 0.1");
 			Assert.Equal(35, City.transform.childCount);
