@@ -297,6 +297,7 @@ public class GameFlowController : MonoBehaviour
         // Cars are reset first, then the result screen is hidden and the countdown restarted, and
         // GameRestart is posted last.
         RestartLevel();
+        lapLabel.text = "1/" + laps;
         if (gameScreens)
         {
             gameScreens.HideResultScreen();

@@ -168,13 +168,13 @@ public class ManualNitro : MonoBehaviour {
 
 	IEnumerator Regeneration() {
 		while(useTimer < useTime) {
-			yield return new WaitForSeconds(updateInterval);
 			Regenerate(regenerationSpeed*updateInterval);
 			// If the button is still held, the boost restarts once the meter passes the threshold,
 			// and StartUsing stops this coroutine.
 			if(useTimer>useTime/100f*timeToActivateDuringHold && activated) {
 				StartUsing();
 			}
+			yield return new WaitForSeconds(updateInterval);
 		}
 	}
 

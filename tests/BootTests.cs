@@ -32,6 +32,19 @@ public class BootTests
 	}
 
 	[Fact]
+	public void AGameSceneLoadedFirstKeepsItsObjectsAndPlays()
+	{
+		foreach (var scene in new[] { "Asphalt2", "Store" })
+		{
+			using (var play = new Play(p => p.Run("load " + scene + "\nwait 2")))
+			{
+				Assert.Equal("MainMenu", Application.loadedLevelName);
+				Assert.Single(Object.FindObjectsOfType(typeof(StoreController)));
+			}
+		}
+	}
+
+	[Fact]
 	public void TheHostShowsTheMainMenu()
 	{
 		using (var play = new Play())

@@ -474,6 +474,8 @@ public class CombatTests
 		using (var play = Race(null, 3f))
 		{
 			var car = Play.Get<SimpleVehicle>(P);
+			// a slow refill, as a prefab may set, stays under the threshold for the abort
+			Play.Get<ManualNitro>(P).regenerationSpeed = 0.4f;
 			play.Run("press UI/Button Nitro\nwait 1\nrelease UI/Button Nitro");
 			Assert.Equal(1f, Play.Get<UISlider>("UI/Button Nitro").sliderValue);
 			Assert.Equal(1f, car.fakeOvertackingBoostCoeff);

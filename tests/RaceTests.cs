@@ -358,11 +358,14 @@ public class RaceTests
 			play.Run("wait 6");
 			Assert.Equal("GO!", Play.Text("UI/CountDown"));
 			Assert.Equal(0.8f, Music);
+			Assert.Equal("1/2", Play.Text("UI/Lap"));
 			Lap(play);
+			Assert.Equal("2/2", Play.Text("UI/Lap"));
 			play.Run("key y\nwait 0.2\nclick Screens/Results/Button Next\nwait 0.1");
 			Assert.False(Play.Shown("Screens/Results"));
 			Assert.True(Play.Shown("UI/Place"));
 			Assert.Equal(1, player.currentLap);
+			Assert.Equal("1/2", Play.Text("UI/Lap"));
 			Assert.False(player.isStarted);
 			play.Run("key y\nwait 0.2\nclick Screens/Results/Button Upgrade\nwait 0.1");
 			Assert.True(Play.Recorded("ActivityIndicator Small"));
