@@ -1,6 +1,6 @@
 // Stand-in for the Android native plugin: its event dispatcher (CEvent), Google Play game services
 // and in-app billing. There are no game services or store here: connecting to game services
-// answers a failed connection, and the scores and achievements sent are kept and recorded. Billing
+// answers a failed connection, and the scores and achievements sent are recorded. Billing
 // connects, answers every purchase unpaid and owns nothing; a test alone may approve purchases.
 using System;
 using System.Collections.Generic;
@@ -8,12 +8,10 @@ using UnityEngine;
 
 public class CEvent
 {
-	public string name;
 	public object data;
 
-	public CEvent(string name, object data)
+	public CEvent(object data)
 	{
-		this.name = name;
 		this.data = data;
 	}
 }
@@ -43,7 +41,6 @@ public class EventDispatcher<T> : MonoBehaviour where T : EventDispatcher<T>
 
 	public void addEventListener(string eventName, EventHandlerFunction handler) { Add(eventName, handler); }
 	public void addEventListener(string eventName, DataEventHandlerFunction handler) { Add(eventName, handler); }
-	public void removeEventListener(string eventName, EventHandlerFunction handler) { Remove(eventName, handler); }
 	public void removeEventListener(string eventName, DataEventHandlerFunction handler) { Remove(eventName, handler); }
 
 	void Add(string eventName, Delegate handler)
@@ -63,7 +60,7 @@ public class EventDispatcher<T> : MonoBehaviour where T : EventDispatcher<T>
 		foreach (var handler in list.ToArray())
 		{
 			if (handler is EventHandlerFunction plain) plain();
-			else ((DataEventHandlerFunction)handler)(new CEvent(eventName, data));
+			else ((DataEventHandlerFunction)handler)(new CEvent(data));
 		}
 	}
 }
@@ -71,10 +68,9 @@ public class EventDispatcher<T> : MonoBehaviour where T : EventDispatcher<T>
 public class GooglePlayResult
 {
 	public bool isSuccess;
-	public string message;
 }
 
-public enum GP_ConnectionResultCode { SUCCESS, SERVICE_MISSING, SIGN_IN_REQUIRED, NETWORK_ERROR }
+public enum GP_ConnectionResultCode { SERVICE_MISSING }
 
 public class GooglePlayConnectionResult
 {
@@ -104,21 +100,17 @@ public class GooglePlayConnection : EventDispatcher<GooglePlayConnection>
 public class GooglePlayManager : EventDispatcher<GooglePlayManager>
 {
 	public readonly Dictionary<string, GPAchievement> achievements = new Dictionary<string, GPAchievement>();
-	public readonly Dictionary<string, int> submittedScores = new Dictionary<string, int>();
-	public readonly List<string> reportedAchievements = new List<string>();
 
 	public void submitScoreById(string leaderboardId, int score)
 	{
-		submittedScores[leaderboardId] = score;
 		Engine.Record("GooglePlay score " + leaderboardId + " " + score);
-		dispatch("score_submited", new GooglePlayResult { isSuccess = false, message = "not connected" });
+		dispatch("score_submited", new GooglePlayResult { isSuccess = false });
 	}
 
 	public void reportAchievementById(string achievementId)
 	{
-		reportedAchievements.Add(achievementId);
 		Engine.Record("GooglePlay achievement " + achievementId);
-		dispatch("achievement_updated", new GooglePlayResult { isSuccess = false, message = "not connected" });
+		dispatch("achievement_updated", new GooglePlayResult { isSuccess = false });
 	}
 
 	public void showLeaderBoardById(string leaderboardId) { Engine.Record("GooglePlay leaderboard " + leaderboardId + ": not shown"); }
@@ -154,7 +146,6 @@ public class AndroidInAppPurchaseManager : EventDispatcher<AndroidInAppPurchaseM
 {
 	public const string ON_BILLING_SETUP_FINISHED = "on_billing_setup_finished";
 	public const string ON_PRODUCT_PURCHASED = "on_product_purchased";
-	public const string ON_PRODUCT_CONSUMED = "on_product_consumed";
 
 	/// <summary>Whether the store takes payment for a product. Nothing here pays: only a test sets
 	/// this.</summary>
@@ -180,6 +171,5 @@ public class AndroidInAppPurchaseManager : EventDispatcher<AndroidInAppPurchaseM
 	{
 		bool owned = inventory.owned.Remove(SKU);
 		Engine.Record("Billing consume " + SKU + (owned ? "" : ": not owned"));
-		dispatch(ON_PRODUCT_CONSUMED, new BillingResult { isSuccess = owned, purchase = new GooglePurchaseTemplate { SKU = SKU } });
 	}
 }

@@ -7,7 +7,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-	public enum EaseType { linear, easeOutCubic, easeOutElastic, easeInOutExpo }
+	public enum EaseType { easeOutCubic, easeOutElastic, easeInOutExpo }
 
 	string kind;
 	bool isLocal;

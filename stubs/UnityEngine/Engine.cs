@@ -428,11 +428,6 @@ namespace UnityEngine
 			invokes.Add(new Invocation { owner = owner, method = method, fireTime = time + delay, repeatRate = repeatRate });
 		}
 
-		internal static void CancelInvokes(MonoBehaviour owner, string method)
-		{
-			invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-		}
-
 		static void RunInvokes()
 		{
 			foreach (var inv in invokes.ToArray())

@@ -96,11 +96,7 @@ namespace UnityEngine
 
 		public Rigidbody rigidbody { get { return owner.rigidbody; } }
 		public Renderer renderer { get { return owner.renderer; } }
-		public Collider collider { get { return owner.collider; } }
-		public Camera camera { get { return owner.camera; } }
-		public AudioSource audio { get { return owner.audio; } }
 
-		public bool CompareTag(string t) { return owner.CompareTag(t); }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public Component GetComponent(string type) { return owner.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }

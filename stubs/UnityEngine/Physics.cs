@@ -126,7 +126,6 @@ namespace UnityEngine
 	public struct ContactPoint
 	{
 		public Vector3 point, normal;
-		public Collider thisCollider, otherCollider;
 	}
 
 	public class Collision
@@ -220,7 +219,7 @@ namespace UnityEngine
 				collider = other,
 				rigidbody = otherBody,
 				relativeVelocity = (selfBody != null ? selfBody.velocity : Vector3.zero) - (otherBody != null ? otherBody.velocity : Vector3.zero),
-				contacts = new[] { new ContactPoint { point = (overlapMin + overlapMax) * 0.5f, normal = (selfBounds.center - otherBounds.center).normalized, thisCollider = self, otherCollider = other } }
+				contacts = new[] { new ContactPoint { point = (overlapMin + overlapMax) * 0.5f, normal = (selfBounds.center - otherBounds.center).normalized } }
 			};
 			Messages.Deliver(selfBody != null ? selfBody.gameObject : self.gameObject, "OnCollisionEnter", collision);
 		}

@@ -136,7 +136,6 @@ namespace UnityEngine
 		}
 
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteAll() { values.Clear(); changed = true; }
 		public static void Save() { changed = true; SaveIfChanged(); }
 
 		/// <summary>Every key with its value, for the host's prefs command.</summary>
@@ -153,7 +152,6 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public TouchPhase phase;
 	}
@@ -169,7 +167,6 @@ namespace UnityEngine
 
 		public static bool GetKeyDown(string name) { return down.Contains(name.ToLowerInvariant()); }
 		public static bool GetKeyUp(string name) { return up.Contains(name.ToLowerInvariant()); }
-		public static bool GetKeyDown(KeyCode key) { return GetKeyDown(key.ToString()); }
 		public static bool GetKeyUp(KeyCode key) { return GetKeyUp(key.ToString()); }
 
 		public static int touchCount { get { return touch.HasValue ? 1 : 0; } }
@@ -187,12 +184,12 @@ namespace UnityEngine
 		/// <summary>A finger down at a screen point until Untouch; it began on the next frame.</summary>
 		public static void Touch(float x, float y)
 		{
-			touch = new Touch { fingerId = 0, position = new Vector2(x, y), phase = TouchPhase.Began };
+			touch = new Touch { position = new Vector2(x, y), phase = TouchPhase.Began };
 		}
 
 		public static void Untouch()
 		{
-			if (touch.HasValue) touch = new Touch { fingerId = 0, position = touch.Value.position, phase = TouchPhase.Ended };
+			if (touch.HasValue) touch = new Touch { position = touch.Value.position, phase = TouchPhase.Ended };
 		}
 
 		internal static void EndFrame()
@@ -210,7 +207,7 @@ namespace UnityEngine
 			{
 				var t = touch.Value;
 				if (t.phase == TouchPhase.Ended) touch = null;
-				else if (t.phase == TouchPhase.Began) touch = new Touch { fingerId = 0, position = t.position, phase = TouchPhase.Stationary };
+				else if (t.phase == TouchPhase.Began) touch = new Touch { position = t.position, phase = TouchPhase.Stationary };
 			}
 		}
 

@@ -124,7 +124,6 @@ namespace UnityEngine
 			localRot = localRot * Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis);
 		}
 
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 
