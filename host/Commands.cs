@@ -168,8 +168,7 @@ namespace Host
 		static string Describe(object value)
 		{
 			if (value is UnityEngine.Object o) return o ? o.name : "null";
-			if (value is Array a) return "[" + string.Join(", ", a.Cast<object>().Select(Describe)) + "]";
-			if (value is System.Collections.IList list && !(value is string)) return "[" + string.Join(", ", list.Cast<object>().Select(Describe)) + "]";
+			if (value is System.Collections.IList list) return "[" + string.Join(", ", list.Cast<object>().Select(Describe)) + "]";
 			if (value is IFormattable f) return f.ToString(null, CultureInfo.InvariantCulture);
 			return value == null ? "null" : value.ToString();
 		}

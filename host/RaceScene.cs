@@ -331,13 +331,7 @@ namespace Host
 			vehicle.carsContainer = r.cars;
 			vehicle.trackData = r.track;
 			vehicle.fakeMaxSpeed = 140f;
-			if (player)
-			{
-				// The player car prefab's values, which the store's bars also start from.
-				vehicle.dragCoeff = 200f;
-				vehicle.EngineTorque = 300f;
-				vehicle.mobileStearingCoeff = 35f;
-			}
+			if (player) PlayerCarValues(vehicle);
 			vehicle.FakeGearRatio = new System.Collections.Generic.List<float> { 0f, 0.2f, 0.4f, 0.6f, 0.8f, 1f };
 			vehicle.GearRatio = new System.Collections.Generic.List<float> { 2.9f, 2.1f, 1.6f, 1.2f, 1f };
 			vehicle.torqueChangingCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
@@ -502,6 +496,14 @@ namespace Host
 				first.frontPoint = front;
 			}
 			return vehicle;
+		}
+
+		/// <summary>The player car prefab's driving values, which the store's bars also start from.</summary>
+		static void PlayerCarValues(SimpleVehicle vehicle)
+		{
+			vehicle.dragCoeff = 200f;
+			vehicle.EngineTorque = 300f;
+			vehicle.mobileStearingCoeff = 35f;
 		}
 
 		static GameObject WithEmitter(string name)

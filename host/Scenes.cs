@@ -41,10 +41,7 @@ namespace Host
 			// what its Start reads outside the main menu, in a showroom of its own that stays hidden
 			var showroom = Hidden(Obj("Showroom", store));
 			controller.CarsToDisplay = new[] { Obj("Car1", showroom) };
-			controller.status = Label(showroom, "Status", "SELECT");
-			controller.Lock = Obj("Lock", showroom);
-			controller.PriceTag = Obj("Price Tag", showroom);
-			controller.Price = Label(showroom, "Price", "0");
+			CarStatus(controller, showroom);
 
 			var ui = Obj("CommonUI");
 			ui.AddComponent<EternalCommonUIObjects>();

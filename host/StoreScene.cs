@@ -35,11 +35,7 @@ namespace Host
 
 			var main = Obj("Default Panel", shop, new Vector3(0f, -100f, 0f));
 			store.DefaultPanel = main;
-			store.status = Label(main, "Status", "SELECT");
-			store.Lock = Hidden(Sprite(main, "Lock").gameObject);
-			store.PriceTag = Hidden(Sprite(main, "Price Tag").gameObject);
-			store.Price = Label(main, "Price", "0");
-			store.Price.gameObject.SetActive(false);
+			CarStatus(store, main);
 			Button(main, "Button Previous", "<", shop, "Previous");
 			Button(main, "Button Next", ">", shop, "Next");
 			Button(main, "Button Select", "SELECT", shop, "Select");
@@ -68,6 +64,16 @@ namespace Host
 			Upgrade(upgrades, bars, "Tyres", UpgradeEffects.Handling, 15);
 		}
 
+		/// <summary>What the store shows of the car on display: owned or on sale, and its price.</summary>
+		static void CarStatus(StoreController store, GameObject parent)
+		{
+			store.status = Label(parent, "Status", "SELECT");
+			store.Lock = Hidden(Sprite(parent, "Lock").gameObject);
+			store.PriceTag = Hidden(Sprite(parent, "Price Tag").gameObject);
+			store.Price = Label(parent, "Price", "0");
+			store.Price.gameObject.SetActive(false);
+		}
+
 		static GameObject ShowroomCar(GameObject turntable, string name, int price, bool shown)
 		{
 			var car = Obj(name, turntable);
@@ -93,10 +99,7 @@ namespace Host
 		static GameObject StoreCarPrefab()
 		{
 			var car = Obj("PlayerCarBasic");
-			var vehicle = car.AddComponent<SimpleVehicle>();
-			vehicle.dragCoeff = 200f;
-			vehicle.EngineTorque = 300f;
-			vehicle.mobileStearingCoeff = 35f;
+			PlayerCarValues(car.AddComponent<SimpleVehicle>());
 			return Prefab(car);
 		}
 

@@ -33,7 +33,8 @@ public class iTween : MonoBehaviour
 		tween.isLocal = args.ContainsKey("islocal") && (bool)args["islocal"];
 		tween.duration = args.ContainsKey("time") ? Convert.ToSingle(args["time"]) : 1f;
 		tween.from = tween.Current();
-		var goal = args.ContainsKey(kind == "move" ? "position" : "scale") ? (Vector3)args[kind == "move" ? "position" : "scale"] : tween.from;
+		var key = kind == "move" ? "position" : "scale";
+		var goal = args.ContainsKey(key) ? (Vector3)args[key] : tween.from;
 		if (args.ContainsKey("x")) goal.x = Convert.ToSingle(args["x"]);
 		if (args.ContainsKey("y")) goal.y = Convert.ToSingle(args["y"]);
 		if (args.ContainsKey("z")) goal.z = Convert.ToSingle(args["z"]);

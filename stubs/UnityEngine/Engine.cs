@@ -268,10 +268,15 @@ namespace UnityEngine
 					if (c is MonoBehaviour b)
 					{
 						coroutines.RemoveAll(co => co.owner == (object)b);
-						if (!b.onEnableCalled) continue;
-						b.onEnableCalled = false;
-						Messages.Call(b, "OnDisable", null);
+						Disable(b);
 					}
+		}
+
+		static void Disable(MonoBehaviour b)
+		{
+			if (!b.onEnableCalled) return;
+			b.onEnableCalled = false;
+			Messages.Call(b, "OnDisable", null);
 		}
 
 		internal static void ActiveChanged(GameObject go, bool wasActive)
@@ -291,11 +296,7 @@ namespace UnityEngine
 				b.onEnableCalled = true;
 				Messages.Call(b, "OnEnable", null);
 			}
-			else if (!b.enabled && b.onEnableCalled)
-			{
-				b.onEnableCalled = false;
-				Messages.Call(b, "OnDisable", null);
-			}
+			else if (!b.enabled) Disable(b);
 		}
 
 		// ---- destroying ----
@@ -332,11 +333,7 @@ namespace UnityEngine
 		{
 			coroutines.RemoveAll(co => co.owner == (object)b);
 			invokes.RemoveAll(i => i.owner == (object)b);
-			if (b.onEnableCalled)
-			{
-				b.onEnableCalled = false;
-				Messages.Call(b, "OnDisable", null);
-			}
+			Disable(b);
 			if (b.awoken) Messages.Call(b, "OnDestroy", null);
 			behaviours.Remove(b);
 		}

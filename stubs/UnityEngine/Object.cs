@@ -58,8 +58,7 @@ namespace UnityEngine
 		public static Object Instantiate(Object original)
 		{
 			var go = original as GameObject ?? (original as Component)?.gameObject;
-			var copy = Cloner.Clone(go, go.transform.position, go.transform.rotation);
-			return original is Component ? copy.GetComponent(original.GetType()) : copy;
+			return Instantiate(original, go.transform.position, go.transform.rotation);
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)

@@ -81,8 +81,8 @@ namespace UnityEngine
 				{
 					var corner = center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
 					var p = transform.TransformPoint(corner);
-					min = new Vector3(Mathf.Min(min.x, p.x), Mathf.Min(min.y, p.y), Mathf.Min(min.z, p.z));
-					max = new Vector3(Mathf.Max(max.x, p.x), Mathf.Max(max.y, p.y), Mathf.Max(max.z, p.z));
+					min = Vector3.Min(min, p);
+					max = Vector3.Max(max, p);
 				}
 				return new Bounds((min + max) * 0.5f, max - min);
 			}
@@ -185,7 +185,6 @@ namespace UnityEngine
 			foreach (var (i, j) in entered)
 			{
 				Collider a = colliders[i], b = colliders[j];
-				if (!a || !b) continue;
 				if (a.isTrigger || b.isTrigger)
 				{
 					Trigger(a, b);
@@ -212,8 +211,8 @@ namespace UnityEngine
 			if (!self || !other) return;
 			var selfBody = self.attachedRigidbody;
 			var otherBody = other.attachedRigidbody;
-			var overlapMin = new Vector3(Mathf.Max(selfBounds.min.x, otherBounds.min.x), Mathf.Max(selfBounds.min.y, otherBounds.min.y), Mathf.Max(selfBounds.min.z, otherBounds.min.z));
-			var overlapMax = new Vector3(Mathf.Min(selfBounds.max.x, otherBounds.max.x), Mathf.Min(selfBounds.max.y, otherBounds.max.y), Mathf.Min(selfBounds.max.z, otherBounds.max.z));
+			var overlapMin = Vector3.Max(selfBounds.min, otherBounds.min);
+			var overlapMax = Vector3.Min(selfBounds.max, otherBounds.max);
 			var collision = new Collision
 			{
 				collider = other,

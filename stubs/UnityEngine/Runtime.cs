@@ -159,7 +159,7 @@ namespace UnityEngine
 	/// <summary>The host presses keys and touches for a frame; Engine.Step releases them.</summary>
 	public static class Input
 	{
-		static readonly HashSet<string> down = new HashSet<string>(), held = new HashSet<string>(), up = new HashSet<string>();
+		static readonly HashSet<string> down = new HashSet<string>(), up = new HashSet<string>();
 		static readonly List<string> releaseNext = new List<string>();
 		static Touch? touch;
 
@@ -177,7 +177,6 @@ namespace UnityEngine
 		{
 			name = name.ToLowerInvariant();
 			down.Add(name);
-			held.Add(name);
 			releaseNext.Add(name);
 		}
 
@@ -196,13 +195,8 @@ namespace UnityEngine
 		{
 			down.Clear();
 			up.Clear();
-			foreach (var name in releaseNext.ToArray())
-			{
-				if (!held.Contains(name)) continue;
-				held.Remove(name);
-				up.Add(name);
-				releaseNext.Remove(name);
-			}
+			up.UnionWith(releaseNext);
+			releaseNext.Clear();
 			if (touch.HasValue)
 			{
 				var t = touch.Value;
@@ -213,7 +207,7 @@ namespace UnityEngine
 
 		internal static void Clear()
 		{
-			down.Clear(); held.Clear(); up.Clear(); releaseNext.Clear();
+			down.Clear(); up.Clear(); releaseNext.Clear();
 			touch = null;
 			acceleration = Vector3.zero;
 		}
