@@ -1,7 +1,7 @@
 /*
  * Keeps a bot close to the player by changing its vehicle's fakeDistanceSpeedCoeff each frame.
  * When the bot is ahead, it pulls away up to a cap while the player is within takeOffDistance, and
- * settles back toward 1 once it is farther ahead. When the bot is behind, it speeds up beyond
+ * settles to 1 or below once it is farther ahead. When the bot is behind, it speeds up beyond
  * catchMinDistance and eases off once close. isPlayerBehind compares laps and waypoints, and it
  * also refreshes wayPointsBetweenCars, which the far-ahead branch reads. Both distance thresholds
  * grow during the race, and CountDownFinished resets them to the values captured in Start.
@@ -88,7 +88,7 @@ public class BotDistanceController : MonoBehaviour {
 				}
 			} else {
 				if(wayPointsBetweenCars > waypointsBeforeSlowDown) {
-					if(vehicle.carSpeed>playerVehicle.carSpeed && vehicle.carSpeed>minFarSpeed && maxRealSpeed>maxRealSpeed) {
+					if(vehicle.carSpeed>playerVehicle.carSpeed && vehicle.carSpeed>minFarSpeed && vehicle.carSpeed>maxRealSpeed) {
 						newSpeedCoeff = newSpeedCoeff - Time.deltaTime * farSlowDownSpeed;
 					}
 				} else {

@@ -53,8 +53,8 @@ public class CarEffects : MonoBehaviour
         shieldEffectObject.SetActive(true);
         health.invulnerable = true;
 
-        // Each activation starts its own timer, so an earlier timer can end a renewed shield
-        // before the new shieldTime has passed.
+        // A renewed shield restarts the timer, so it lasts a whole shieldTime again.
+        StopCoroutine("TrackShieldTime");
         StartCoroutine("TrackShieldTime");
     }
 

@@ -5,13 +5,13 @@ public class CarHealth : MonoBehaviour
 	private void Start()
 	{
 		this.soundController = base.gameObject.GetComponentInChildren<CarSoundController>();
+		this.vehicle = base.gameObject.GetComponent<SimpleVehicle>();
 		if (this.sparksEffect != null)
 		{
 			this.sparksEffect = (UnityEngine.Object.Instantiate(this.sparksEffect, base.transform.position, Quaternion.identity) as GameObject);
 			this.sparksEffect.transform.parent = base.transform;
 			this.sparksEmitter = this.sparksEffect.GetComponent<ParticleEmitter>();
 			this.sparksEmitter.emit = false;
-			this.vehicle = base.gameObject.GetComponent<SimpleVehicle>();
 		}
 		if (this.hitEffect != null)
 		{
@@ -79,7 +79,7 @@ public class CarHealth : MonoBehaviour
 		if (this.sparksEffect != null)
 		{
 			this.sparksEffect.transform.position = point;
-			this.sparksEffect.transform.rotation.SetLookRotation(normal, Vector3.up);
+			this.sparksEffect.transform.rotation = Quaternion.LookRotation(normal, Vector3.up);
 			if (this.sparksEmitter != null)
 			{
 				this.sparksEmitter.Emit();
@@ -88,7 +88,7 @@ public class CarHealth : MonoBehaviour
 		if (this.hitEmitter != null)
 		{
 			this.hitEffect.transform.position = point;
-			this.hitEffect.transform.rotation.SetLookRotation(normal, Vector3.up);
+			this.hitEffect.transform.rotation = Quaternion.LookRotation(normal, Vector3.up);
 			if (this.hitEmitter != null)
 			{
 				this.hitEmitter.Emit();

@@ -1,6 +1,7 @@
 /*
  * When an object named exactly "Player" enters the trigger, the coin adds to the CoinsManager
- * count, hides itself and its first child, and shows them again five seconds later.
+ * count, hides itself and its first child, turns its trigger off, and brings all three back five
+ * seconds later.
  */
 using UnityEngine;
 
@@ -22,6 +23,7 @@ public class CoinsStrategy : MonoBehaviour {
 		{
 			GameObject.Find("CoinsManager").GetComponent<CoinsManager>().UpdateCoins();
 			transform.renderer.enabled = false;
+			GetComponent<Collider>().enabled = false;
 			transform.GetChild(0).gameObject.SetActive(false);
 			Invoke("EnableAgain",5.0f);
 		}
@@ -30,5 +32,6 @@ public class CoinsStrategy : MonoBehaviour {
 	{
 		transform.GetChild(0).gameObject.SetActive(true);
 		transform.renderer.enabled = true;
+		GetComponent<Collider>().enabled = true;
 	}
 }

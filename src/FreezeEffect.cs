@@ -114,6 +114,7 @@ public class FreezeEffect: MonoBehaviour {
 		}
 
 		StopCoroutine("TrackEffectTime");
+		timeLeft = 0;
 		DeactivateEffect();
 	}
 

@@ -128,7 +128,7 @@ public class GunAutoAiming : MonoBehaviour
 
 			float time = dist / muzzleV;
 			
-			Vector3 aimTargetPositition = currentTargetTransform.position + currentRigidBody.velocity * time * Time.deltaTime;
+			Vector3 aimTargetPositition = currentTargetTransform.position + currentRigidBody.velocity * time;
 			Vector3 testDelta = aimTargetPositition - thisTransform.position;
 			
 			

@@ -20,6 +20,7 @@ public class InputController : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		isScreenTouched = false;
+		isInput = false;
 
 		Vector3 touchPosition = Vector3.zero;		
 		

@@ -97,7 +97,7 @@ public class MissileWarhead : MonoBehaviour {
 	}
 	
 	void OnTriggerEnter(Collider other){
-		GameObject view=other.transform.parent.gameObject as GameObject;
+		GameObject view=other.transform.parent != null ? other.transform.parent.gameObject : null;
 				
 		if(view != null) {
 			if( (view.gameObject.GetInstanceID()) == activatorID) {

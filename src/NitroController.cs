@@ -20,7 +20,7 @@ public class NitroController : MonoBehaviour
 				this.currentValue = 1f;
 			}
 		}
-		if (this.isPressed)
+		if (this.isPressed && this.currentValue > 0f)
 		{
 			this.playerCar.dragCoeffMultiplayer = 2.5f;
 			if (this.motionBlur != null)

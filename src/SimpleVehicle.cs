@@ -142,7 +142,7 @@ public class SimpleVehicle : MonoBehaviour {
         SetupSounds();
         if (ControlledByPlayer) {
             dragCoeff = getAffectedParameterValue(1,(int)dragCoeff);
-            mobileStearingCoeff = (float)getAffectedParameterValue(2,(int)mobileStearingCoeff);
+            mobileStearingCoeff += getAffectedParameterValue(2,0);
             EngineTorque = (float)getAffectedParameterValue(0,(int)EngineTorque);
         }
         if (settingsController != null) {
@@ -730,7 +730,7 @@ public class SimpleVehicle : MonoBehaviour {
     void UpdateBreakCoeffValue () {
             if ((inputBreak > 0) && (fake2CurrentBrakeCoeff < fake2BreakingMin)) {
                 fake2CurrentBrakeCoeff = Mathf.Lerp(fake2CurrentBrakeCoeff,1f,Time.deltaTime*fake2BreakingSpeed);
-            } else {
+            } else if (inputBreak <= 0) {
                 fake2CurrentBrakeCoeff = 0.0f;
             }
     }

@@ -267,8 +267,8 @@ public class TrackData : MonoBehaviour {
 	
 	/// <summary>
 	/// Like NearestActiveForwardBonusIndex, but first keeps only bonuses whose
-	/// nearestForwardWPIndex is nextWPIndex or the one after it; with nextWPIndex 5, only 5 and 6
-	/// pass.
+	/// nearestForwardWPIndex is nextWPIndex or the one after it around the loop; with nextWPIndex 5,
+	/// only 5 and 6 pass, and with the last waypoint, it and 0 pass.
 	/// </summary>
 	public int NearestActiveForwardBonusIndexFast(float minDistance, Transform sourceTransform, float minForwardDistance, int nextWPIndex) {
 		int result = -1;
@@ -284,7 +284,7 @@ public class TrackData : MonoBehaviour {
 		foreach (Transform bonusTransform in bonuses) {
 			bon = basicBonuses[index];
 			
-			if (bon.nearestForwardWPIndex >= nextWPIndex && bon.nearestForwardWPIndex < (nextWPIndex+2) ) {
+			if (bon.nearestForwardWPIndex == nextWPIndex || bon.nearestForwardWPIndex == (nextWPIndex+1) % wayPointsCount) {
 				if (bon.isActive) {
 					
 					forwardVector = sourceTransform.InverseTransformPoint(bonusTransform.position);

@@ -671,7 +671,7 @@ public class VehicleBotControl : MonoBehaviour
                     bonusDist = dist;
                     overtakeCandidat = car;
                 }
-                else
+                else if (overtakeCandidat == null)
                 {
                     overtakeCandidat = car;
                     bonusDist = dist;
@@ -685,6 +685,8 @@ public class VehicleBotControl : MonoBehaviour
                     if (dist < frontDist)
                     {
                         frontDist = dist;
+                        nearColLeftFront = nearColRightFront = nearColStraightFront = false;
+                        frontColTransform = frontRightColTransform = frontLeftColTransform = null;
                         if (n.x < -nearCollFrontWidth)
                         {
                             nearColLeftFront = true;
@@ -707,7 +709,7 @@ public class VehicleBotControl : MonoBehaviour
                 {
                     if (dist < nearStateRadius)
                     {
-                        if (n.x < nearCollFrontWidth)
+                        if (n.x < -nearCollFrontWidth)
                         {
                             nearColLeftBack = true;
                         }

@@ -201,7 +201,7 @@ public class VehicleBotControlFirst : MonoBehaviour
 		
 		vehicle.inputBreak = 0f;
 		CalculateAutoBreaking();
-		if(isOvertaking && frontColTransform == null){
+		if(isOvertaking && (frontColTransform == null || overtakingTimer > overtakingTime)){
 			isOvertaking = false;
 		}
 		
@@ -215,13 +215,14 @@ public class VehicleBotControlFirst : MonoBehaviour
 		
 		//if we are overtaking, we also start a timer, so we don't overtake a lot of times in a situation - we could crash
 		if(isOvertaking){
+			overtakingTimer += Time.deltaTime;
 						
 			if(overtakeCoeff > 1f)
 				overtakeCoeff = 1f;
 			if(overtakeCoeff < -1f)
 				overtakeCoeff = -1f;
 			
-			vehicle.inputSteer = overtakeCoeff*(overtakingTime - overtakingTimer/overtakingTime);
+			vehicle.inputSteer = overtakeCoeff*((overtakingTime - overtakingTimer)/overtakingTime);
 		}else{
 			//go towards way point
 			NavigateTowardsWaypoint();
@@ -392,6 +393,8 @@ public class VehicleBotControlFirst : MonoBehaviour
 					{
 						//this is the closest car to us
 						frontDist = dist;
+						nearColLeftFront = nearColRightFront = nearColStraightFront = false;
+						frontColTransform = frontRightColTransform = frontLeftColTransform = null;
 						if(localCoords.x< -nearCollFrontWidth)
 						{
 							nearColLeftFront = true;
@@ -408,7 +411,7 @@ public class VehicleBotControlFirst : MonoBehaviour
 				}
 				else if(dist < nearStateRadius)
 				{
-					if(localCoords.x < nearCollFrontWidth)
+					if(localCoords.x < -nearCollFrontWidth)
 					{
 						nearColLeftBack = true;	
 					}else if(localCoords.x > nearCollFrontWidth)

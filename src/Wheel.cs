@@ -14,6 +14,7 @@ public class Wheel : MonoBehaviour
 		this.ColliderCenterPoint = this.CorrespondingTransform.TransformPoint(this.CorrespondingCollider.center);
 		this.thisTransform.position = this.ColliderCenterPoint;
 		this.RotationValue += this.CorrespondingCollider.rpm * 6f * Time.deltaTime;
+		this.thisTransform.rotation = this.CorrespondingTransform.rotation * Quaternion.Euler(this.RotationValue, this.CorrespondingCollider.steerAngle, 0f);
 		this.CorrespondingCollider.GetGroundHit(out this.CorrespondingGroundHit);
 		this.vehicle.SetSkidParam(this.CorrespondingGroundHit.sidewaysSlip);
 		if (Mathf.Abs(this.CorrespondingGroundHit.sidewaysSlip) > this.slipSmokeThrashold && this.slideEmitter != null && Time.time > this.lastParticleEmittedTime + this.slipSmokeTime)

@@ -114,6 +114,25 @@ public class CombatTests
 			Assert.Contains("BulletHit", heard);
 			Assert.Contains("Ricochet", heard);
 			Assert.True(Play.Shown(P + "/Effects/Fire"));
+			var shot = Pos(P) - Pos("Cars/Bot1");
+			Assert.True(Vector3.Angle(Play.Find(P + "/Sparks(Clone)").transform.forward, shot) < 15f);
+			Assert.True(Vector3.Angle(Play.Find(P + "/HitSmoke(Clone)").transform.forward, shot) < 15f);
+			// A target crossing the gun's sights is led by its velocity times the closing time.
+			for (int i = 0; i < 10; i++)
+			{
+				Play.Find(P).rigidbody.velocity = new Vector3(-10f, 0f, 0f);
+				play.Run("wait 0.0333");
+			}
+			Assert.InRange(Vector3.Angle(gun.transform.forward, Pos(P) - gun.transform.position), 20f, 40f);
+			// After a restart, the gun looks for targets again once the new countdown ends.
+			Restart(play);
+			Assert.Equal(50, gun.ammo);
+			play.Run("wait 8");
+			Move(play, P, -4f, Pos(P).y, 12f);
+			Move(play, "Cars/Bot1", 4f, Pos(P).y, 0f);
+			play.Run("wait 2");
+			Assert.NotNull(Play.Get<GunAutoAiming>("Cars/Bot1/Weapons/MachineGun").currentTargetTransform);
+			Assert.True(gun.ammo < 50);
 		}
 	}
 
@@ -373,7 +392,12 @@ public class CombatTests
 			Assert.Contains("BonusRespawn", Listen(play, "Bonuses/Bonus Shield", 4f));
 			Assert.True(bonus.graphicObject.renderer.enabled);
 			Assert.Equal(1, Out("RespawnBonus"));
+			// A renewed shield lasts its whole time: the first pickup's timer no longer ends it.
+			Pickup(play, "Bonus Shield");
+			Assert.Equal(2, PlayerPrefs.GetInt("shields"));
 			play.Run("wait 5");
+			Assert.True(Play.Shown(P + "/Effects/ShieldEffect"));
+			play.Run("wait 5.2");
 			Assert.False(Play.Shown(P + "/Effects/ShieldEffect"));
 		}
 	}
@@ -440,6 +464,9 @@ public class CombatTests
 			Assert.False(Play.Shown(P + "/Effects/Ice"));
 			Assert.Equal(1f, Play.Get<SimpleVehicle>(P).fakeSlowDownCoeff);
 			Assert.Contains("unfrozenSound", Playing("PlayerSFX"));
+			play.Run("wait 3.5"); // the camera's fly-through
+			Tap(play, P);
+			Assert.DoesNotContain("frozenTapSound", Playing("PlayerSFX"));
 		}
 	}
 

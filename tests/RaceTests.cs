@@ -157,6 +157,8 @@ public class RaceTests
 			Assert.Equal(0.5f, car.inputSteer);
 			Assert.Equal(4f, car.FrontLeftWheel.steerAngle);
 			Assert.Equal(4f, car.FrontRightWheel.steerAngle);
+			Assert.Equal(4f, car.frontLeft.localEulerAngles.y, 3);
+			Assert.Equal(0f, car.backLeft.localEulerAngles.y, 3);
 			Assert.Equal(1f, car.inputTorque);
 			float torque = car.BackLeftWheel.motorTorque;
 			Assert.True(torque < 0f);
@@ -167,11 +169,17 @@ public class RaceTests
 			play.Run("touch 10 10\nwait 0.1");
 			Assert.Equal(1f, car.inputBreak);
 			Assert.Equal(0f, car.inputTorque);
-			float brake = car.BackRightWheel.brakeTorque;
-			play.Run("wait 0.0333");
-			Assert.True(Mathf.Max(brake, car.BackRightWheel.brakeTorque) > 0f); // on every other frame
+			for (int i = 0; i < 3; i++)
+			{
+				Assert.True(car.BackRightWheel.brakeTorque > 0f);
+				play.Run("wait 0.0333");
+			}
 			play.Run("untouch\nwait 0.1");
 			Assert.Equal(1f, car.inputTorque);
+			// A tap ends with its first frame: a car in the screen's corner does not take a later hold.
+			play.Run(Move("Bot1", Camera.main.ScreenPointToRay(Vector3.zero).GetPoint(15f)) + "\ntouch " + (Screen.width - 10) + " " + (Screen.height - 10) + "\nwait 0.2");
+			Assert.Equal(1f, car.inputBreak);
+			play.Run("untouch\nwait 0.1");
 			car.rigidbody.velocity = new Vector3(0f, 0f, 20f);
 			play.Run("wait 0.1");
 			Assert.InRange(Play.Find("ArrowOffset").transform.localEulerAngles.z, 100f, 110f);
@@ -193,6 +201,9 @@ public class RaceTests
 			Assert.True(bot.inputSteer < 0f);
 			play.Run("move Cars/Bot2 -4 0 22\n" + Move("PlayerCarBasic", new Vector3(-4f, 0f, 28f), "0.1"));
 			Assert.True(Car("Bot2").HandBrake);
+			// A nearer car ahead on the right is the closest one, so the player straight ahead no longer brakes Bot2.
+			play.Run(Move("Bot1", new Vector3(-1.5f, 0f, 25f), "0.4"));
+			Assert.False(Car("Bot2").HandBrake);
 			play.Run(Move("Bot4", Scenes.TrackPoint(1)));
 			Assert.Equal(2, bot.currentWaypoint);
 			var ahead = (Scenes.TrackPoint(2) - Scenes.TrackPoint(1)).normalized;
@@ -222,6 +233,36 @@ public class RaceTests
 			health.HP_CUR = 50f;
 			play.Run(beforeRepair);
 			Assert.True(ai.willTakeBonus);
+			// Short of the last waypoint, a shield just past it, before waypoint 0, is ahead too.
+			Drive(play, "Bot3", 10);
+			var spot = new Vector3(25f, 0f, -45f);
+			var shield = Play.Get<BasicBonus>("Bonuses/Bonus Shield");
+			shield.nearestForwardWPIndex = Play.Get<TrackData>("TrackData").NearestForwardWPIndex(spot);
+			Assert.Equal(0, shield.nearestForwardWPIndex);
+			play.Run("move Bonuses/Bonus Shield " + At(spot) + "\n" + Move("Bot3", new Vector3(25f, 0f, -85f), "1.1"));
+			Assert.Equal(11, Car("Bot3").currentWaypoint);
+			Assert.True(Play.Get<VehicleBotControl>("Cars/Bot3").willTakeBonus);
+		}
+	}
+
+	[Fact]
+	public void TheFirstBotOvertakesASlowerCarAheadWithASteerThatFadesOverTwoSeconds()
+	{
+		using (var play = Race())
+		{
+			var bot = Car("Bot1");
+			var ai = bot.GetComponent<VehicleBotControlFirst>();
+			play.Run("move Cars/Bot3 4 0 30\n" + Move("Bot1", new Vector3(4f, 0f, 16f)));
+			var steers = new System.Collections.Generic.List<float>();
+			for (int i = 0; i < 90; i++)
+			{
+				bot.rigidbody.velocity = new Vector3(0f, 0f, 5f);
+				play.Run("wait 0.0333");
+				if (ai.isOvertaking) steers.Add(bot.inputSteer);
+			}
+			Assert.True(steers.Count > 30);
+			Assert.InRange(steers.Max(), 0.5f, 1f);
+			Assert.True(steers.Min() < 0.2f);
 		}
 	}
 
@@ -240,6 +281,15 @@ public class RaceTests
 			Assert.InRange(bot.fakeDistanceSpeedCoeff, 1.4f, 1.6f);
 			play.Run("wait 1.5");
 			Assert.Equal(2f, bot.fakeDistanceSpeedCoeff);
+			// Four waypoints ahead and past its top speed, the bot eases off while the player lags.
+			Drive(play, "Bot2", 5);
+			for (int i = 0; i < 30; i++)
+			{
+				Player.rigidbody.velocity = Vector3.zero;
+				bot.rigidbody.velocity = new Vector3(0f, 0f, 70f);
+				play.Run("wait 0.0333");
+			}
+			Assert.InRange(bot.fakeDistanceSpeedCoeff, 0.4f, 0.6f);
 		}
 	}
 
@@ -499,10 +549,10 @@ public class RaceTests
 		}
 	}
 
-	/// <summary>Drives the player onto the first coin and back to its start.</summary>
-	static void Coin(Play play)
+	/// <summary>Drives the player onto a coin and back to its start.</summary>
+	static void Coin(Play play, string coin = "Coin1")
 	{
-		play.Run(Move("PlayerCarBasic", Play.Find("Coins/Coin1").transform.position, "0.1") + "\nmove Cars/PlayerCarBasic -4 0 12\nwait 0.1");
+		play.Run(Move("PlayerCarBasic", Play.Find("Coins/" + coin).transform.position, "0.1") + "\nmove Cars/PlayerCarBasic -4 0 12\nwait 0.1");
 	}
 
 	[Fact]
@@ -518,7 +568,9 @@ public class RaceTests
 			Assert.Equal(8, PlayerPrefs.GetInt("LeaderBoardScores"));
 			Assert.False(coin.renderer.enabled);
 			Assert.False(Play.Shown("Coins/Coin1/Sparkle"));
-			play.Run(Move("Bot2", coin.transform.position, "4.7"));
+			Coin(play);
+			Assert.Equal(8, PlayerPrefs.GetInt("Coins"));
+			play.Run(Move("Bot2", coin.transform.position, "4.5"));
 			Assert.Equal(8, PlayerPrefs.GetInt("Coins"));
 			Assert.False(coin.renderer.enabled);
 			play.Run("wait 0.2");
@@ -538,12 +590,12 @@ public class RaceTests
 				play.Run("load Asphalt2\nwait 0.1");
 				Coin(play);
 				Assert.False(PlayerPrefs.HasKey("Ach" + flag));
-				Coin(play);
+				Coin(play, "Coin2");
 				Assert.Equal(1, PlayerPrefs.GetInt("Ach" + flag));
 				Assert.Equal(1, PlayerPrefs.GetInt("Achievement" + flag));
 			}
 			PlayerPrefs.SetInt("Achievement5", 0);
-			Coin(play);
+			Coin(play, "Coin3");
 			Assert.Equal(5001, PlayerPrefs.GetInt("Coins"));
 			Assert.Equal(0, PlayerPrefs.GetInt("Achievement5"));
 		}
