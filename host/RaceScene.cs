@@ -503,7 +503,7 @@ namespace Host
 		{
 			vehicle.dragCoeff = 200f;
 			vehicle.EngineTorque = 300f;
-			vehicle.mobileStearingCoeff = 35f;
+			vehicle.mobileStearingCoeff = 135f;
 		}
 
 		static GameObject WithEmitter(string name)

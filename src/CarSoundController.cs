@@ -34,6 +34,7 @@ public class CarSoundController : MonoBehaviour {
 	
 	private bool isNeedToUpdateEngineSounds = false;
 	private bool shiftingGear = false;
+	private int shiftingFromGear;
 	
 	private float tirestSoundVolume;
 	// Use this for initialization
@@ -76,6 +77,7 @@ public class CarSoundController : MonoBehaviour {
 		}else if(newGear != 0){
 			if(shiftingGear){
 				StopCoroutine("ShiftGears");
+				stopEngineForGear(shiftingFromGear);
 			}
 			StartCoroutine("ShiftGears", newGear);
 		}
@@ -86,6 +88,7 @@ public class CarSoundController : MonoBehaviour {
 		float timer = 0.0f;
 		float gearShiftTime = 0.5f;
 		int previousGear = currentGear;
+		shiftingFromGear = previousGear;
 		shiftingGear = true;
 		pitchForGear(newGear,0.8f);
 		playEngineForGear(newGear);

@@ -6,6 +6,5 @@ public enum CityColorTypes
     Dark,
     Yellow,
     White,
-    Gray,
-    Green
+    Gray
 }

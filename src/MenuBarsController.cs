@@ -2,8 +2,8 @@
  * Fills three NGUI bars with the selected car's acceleration, speed and handling. Base values come
  * from the prefab's SimpleVehicle. SimpleVehicle.getAffectedParameterValue then applies saved
  * upgrades using index 0 (acceleration), 1 (speed) or 2 (handling), and each result is scaled
- * against a best value. Shop items call UpdateInfoForParam with the same index after changing an
- * upgrade, so only that bar is redrawn.
+ * against a best value, handling between its best and worst values. Shop items call
+ * UpdateInfoForParam with the same index after changing an upgrade, so only that bar is redrawn.
  */
 using UnityEngine;
 
@@ -65,7 +65,7 @@ public class MenuBarsController : MonoBehaviour {
 
 	void UpdateHandling() {
 		int currentHendling = SimpleVehicle.getAffectedParameterValue(2, basicHandling);
-		UpdateSliderDataStraight(handlingSlider, currentHendling, bestHandling);
+		UpdateSliderDataReversed(handlingSlider, currentHendling, bestHandling, worstHandling);
 	}
 
 	/// <summary>

@@ -154,6 +154,7 @@ public class PlayerSFX : MonoBehaviour
 		effectAudio.clip = nitroPitchSound;
 		effectAudio.Play();
 		
+		StopCoroutine("NitroPitchDown");
 		StartCoroutine("NitroPitchUp");
 	}
 	

@@ -71,7 +71,7 @@ public class PlayerStats : MonoBehaviour {
 			Entries[i].currentLevel = LoadStatLevel(Entries[i].statName.ToString());
 		}
 		
-		CurrentCoinsNumber = 100;
+		CurrentCoinsNumber = PlayerPrefs.GetInt(statPrefsCoinsName, StartCoinsNumber);
 	}
 	
 	public void SaveStatsToPlayerPrefs()
@@ -100,6 +100,7 @@ public class PlayerStats : MonoBehaviour {
 		{
 			if (Entries[i].statName == statName)
 			{
+				Entries[i].currentLevel = currentLevel;
 				SaveStatLevel(Entries[i].statName.ToString(), Entries[i].currentLevel);
 			}
 		}

@@ -126,7 +126,7 @@ public class RandomCityGenerator : MonoBehaviour {
         }
         else if (CurrentCityColor == CityColorTypes.Gray)
         {
-            CurrentCityColor = CityColorTypes.Green;
+            CurrentCityColor = CityColorTypes.Brown;
         }
 
         GenerateRandomCity();
@@ -267,9 +267,9 @@ public class RandomCityGenerator : MonoBehaviour {
         {
             for (int j = 0; j < CityLayoutGrid[i].Length; j++)
             {
-                if (i == 0 || i == 3 || i == 6 || i == 9 || i == 12 || i == 15)
+                if (i % 3 == 0)
                 {
-                    if (j == 0 || j == 3 || j == 6 || j == 9 || j == 12 || j == 15)
+                    if (j % 3 == 0)
                     {
                         CityLayoutGrid[i][j] = cityIntersection; // 3  
                     }
@@ -279,9 +279,9 @@ public class RandomCityGenerator : MonoBehaviour {
                     }
                 }
 
-                if (j == 0 || j == 3 || j == 6 || j == 9 || j == 12 || j == 15)
+                if (j % 3 == 0)
                 {
-                    if (i == 0 || i == 3 || i == 6 || i == 9 || i == 12 || i == 15)
+                    if (i % 3 == 0)
                     {
                         CityLayoutGrid[i][j] = cityIntersection; // 3  
                     }
@@ -655,7 +655,7 @@ public class RandomCityGenerator : MonoBehaviour {
         collumNum -= Collums / 2;
 
         numberOfCityBlocksGenerated++;
-        float randomAngleFloat = Random.Range(1, 4);
+        float randomAngleFloat = Random.Range(1, 5);
         float randomAngle = 0;
         float upsidedownAngle = 0;
         int randomAngleInt = (int)randomAngleFloat;

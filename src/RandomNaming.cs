@@ -32,15 +32,15 @@ public class RandomNaming : MonoBehaviour {
 	
 	string GetFullName()
 	{
-		int firstNameIndex = Random.Range(0, firstNames.Length - 1);
-		int lastNameIndex = Random.Range(0, lastNames.Length - 1);
+		int firstNameIndex = Random.Range(0, firstNames.Length);
+		int lastNameIndex = Random.Range(0, lastNames.Length);
 		
 		return firstNames[firstNameIndex].ToUpper() + " " + lastNames[lastNameIndex].ToUpper();
 	}
 	
 	string GetSingleName()
 	{
-		int nameIndex = Random.Range(0, singleNames.Length - 1);
+		int nameIndex = Random.Range(0, singleNames.Length);
 		return singleNames[nameIndex].ToUpper();
 	}
 }

@@ -80,6 +80,8 @@ public class ResultScreenPanel : MonoBehaviour {
 			}
 					
 			if (place > 1) {
+					name.color = commonColor;	
+					number.color = commonColor;	
 		
 				if (sv.showSpeed) {
 					name.color = playerColor;	
@@ -89,8 +91,6 @@ public class ResultScreenPanel : MonoBehaviour {
 					name.color = commonColor;	
 					number.color = commonColor;	
 				}	
-					name.color = commonColor;	
-					number.color = commonColor;	
 			}
 		}
 

@@ -29,6 +29,7 @@ public class SciFiCity_RotationScript : MonoBehaviour
 	void Start () 
 	{
         myTransform = gameObject.transform;
+        currentEulers = myTransform.eulerAngles;
 	}
 	
 	// Update is called once per frame

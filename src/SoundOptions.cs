@@ -79,6 +79,9 @@ public class SoundOptions : MonoBehaviour {
 	{
 		musicVolume = PlayerPrefs.GetFloat(musicVolumePrefName, 0.8f);
 		sfxVolume = PlayerPrefs.GetFloat(sfxVolumePrefName, 1.0f);
+		// The fade after a scene transition rises to these settings.
+		sfxVolBackup = sfxVolume;
+		musicVolBackup = musicVolume;
 		
 		GameObject sliderPanel = GameObject.Find("UIPanel - Settings");
 		
@@ -119,6 +122,7 @@ public class SoundOptions : MonoBehaviour {
 	
 	public void ScenesTransactionStarted()
 	{
+		StopCoroutine("ChangeSfxVolume");
 		sfxVolBackup = sfxVolume;
 		musicVolBackup = musicVolume;
 		
@@ -143,24 +147,24 @@ public class SoundOptions : MonoBehaviour {
 			{
 				currSfxVol += Time.deltaTime;
 				
-				ChangeSfxVolumeTemporary(currSfxVol);
-				
 				if (currSfxVol > sfxVolBackup)
 				{
 					currSfxVol = sfxVolBackup;
 				}
+				
+				ChangeSfxVolumeTemporary(currSfxVol);
 			}
 			
 			if (currMusVol < musicVolBackup)
 			{
 				currMusVol += Time.deltaTime;
-			
-				ChangeMusicVolumeTemporary(currMusVol);
 				
 				if (currMusVol > musicVolBackup)
 				{
 					currMusVol = musicVolBackup;
 				}
+			
+				ChangeMusicVolumeTemporary(currMusVol);
 			}
 			
 			if (currSfxVol >= sfxVolBackup && currMusVol >= musicVolBackup)

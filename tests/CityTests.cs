@@ -164,17 +164,17 @@ public class CityTests
 				play.Run("gui Layout Scale: " + s[0]);
 				Assert.Equal(int.Parse(s[1]), City.transform.childCount);
 			}
-			var colours = new[] { "Brown", "Blue", "Red", "Dark", "Yellow", "White", "Gray", "Green", "Green" };
+			var colours = new[] { "Brown", "Blue", "Red", "Dark", "Yellow", "White", "Gray", "Brown", "Blue" };
 			for (int i = 0; i < 8; i++)
 			{
 				play.Run("gui Change City Color: " + colours[i] + "\nwait 0.1");
 				Assert.Contains("Change City Color: " + colours[i + 1], play.Run("show"));
-				if (i < 6) Assert.StartsWith(colours[i + 1] + "CityBlocks", Art(Piece("CityBlock")));
+				Assert.StartsWith((colours[i + 1] == "Brown" ? "" : colours[i + 1]) + "CityBlocks", Art(Piece("CityBlock")));
 			}
 		}
 	}
 
-	/// <summary>The generator's layout rule: streets every third line and column up to the fifteenth.</summary>
+	/// <summary>The generator's layout rule: streets every third line and column.</summary>
 	static string Layout(int rows, int collums)
 	{
 		string layout = "";
@@ -182,7 +182,7 @@ public class CityTests
 		{
 			for (int j = 0; j < rows; j++)
 			{
-				bool line = i % 3 == 0 && i < 18, column = j % 3 == 0 && j < 18;
+				bool line = i % 3 == 0, column = j % 3 == 0;
 				layout += line && column ? "3" : line ? "1" : column ? "2" : "0";
 			}
 			layout += "\n";
@@ -229,7 +229,7 @@ public class CityTests
 		using (var play = Demo())
 		{
 			Assert.All(City.CityGOs, g => Assert.Equal("0 1 0", V(g.transform.up)));
-			Assert.All(City.CityGOs.Where(g => g.name.StartsWith("CityBlock")), g => Assert.Contains(V(g.transform.forward), new[] { "0 0 1", "1 0 0", "-1 0 0" }));
+			Assert.All(City.CityGOs.Where(g => g.name.StartsWith("CityBlock")), g => Assert.Contains(V(g.transform.forward), new[] { "0 0 1", "1 0 0", "-1 0 0", "0 0 -1" }));
 			play.Run("gui Environment: Ground");
 			var down = City.CityGOs.Where(g => g.transform.up.y < -0.99f).ToList();
 			Assert.InRange(down.Count, 10, 45);

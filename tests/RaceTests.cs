@@ -604,7 +604,7 @@ public class RaceTests
 	[Fact]
 	public void TheLoadingScreenFadesInAndOutOverTheRaceLoadButNotTheMenus()
 	{
-		using (var play = new Play())
+		using (var play = new Play(p => PlayerPrefs.SetFloat("sfxVolume", 0.6f)))
 		{
 			var fade = Play.Get<UISprite>("CommonUI/Fade");
 			play.Run("wait 1");
@@ -617,6 +617,8 @@ public class RaceTests
 			play.Run("wait 1.2");
 			Assert.Equal(0f, fade.alpha);
 			Assert.False(Play.Shown("CommonUI/ObjectsToHide"));
+			// The sounds fade back in to the player's setting, and no higher.
+			Assert.Equal(0.6f, AudioListener.volume);
 		}
 	}
 

@@ -324,7 +324,7 @@ public class StoreTests
 			play.Run("load Asphalt2\nwait 0.1");
 			var player = Play.Get<SimpleVehicle>("Cars/PlayerCarBasic");
 			Assert.Equal(240f, player.dragCoeff);
-			Assert.Equal(50f, player.mobileStearingCoeff);
+			Assert.Equal(150f, player.mobileStearingCoeff);
 			Assert.Equal(300f, player.EngineTorque);
 			Assert.Equal(100f, Play.Get<SimpleVehicle>("Cars/Bot1").dragCoeff);
 		}
@@ -342,7 +342,7 @@ public class StoreTests
 		{
 			Assert.Equal(360f / 420f, Bar("Acceleration"), 4);
 			Assert.Equal(1f, Bar("Speed"), 4);
-			Assert.Equal(1f / 70f, Bar("Handling"), 4);
+			Assert.Equal(0f, Bar("Handling"), 4);
 		}
 	}
 
@@ -353,23 +353,25 @@ public class StoreTests
 		{
 			PlayerPrefs.SetInt("playersLevelArmor", 1);
 			PlayerPrefs.SetInt("playersLevelGuns", 2);
+			PlayerPrefs.SetInt("playerCoins", 250);
 		}))
 		{
 			var stats = RaceStats(play);
+			Assert.Equal(250, stats.CurrentCoinsNumber);
 			Assert.Equal(1, stats.GetCurrentLevelForStat(StatsNames.Armor));
 			Assert.Equal(2, stats.GetCurrentLevelForStat(StatsNames.Guns));
 			Assert.Equal(0, stats.GetCurrentLevelForStat(StatsNames.Engine));
 
 			stats.UpgradeStat(StatsNames.Engine);
 			Assert.Equal(1, stats.GetCurrentLevelForStat(StatsNames.Engine));
-			Assert.Equal(0, stats.CurrentCoinsNumber);
+			Assert.Equal(150, stats.CurrentCoinsNumber);
 			stats.UpgradeStat(StatsNames.Nitro);
-			Assert.Equal(0, stats.CurrentCoinsNumber);
+			Assert.Equal(50, stats.CurrentCoinsNumber);
 			stats.SaveStatsToPlayerPrefs();
 			Assert.Equal(1, PlayerPrefs.GetInt("playersLevelEngine"));
 			Assert.Equal(1, PlayerPrefs.GetInt("playersLevelNitro"));
 			Assert.Equal(2, PlayerPrefs.GetInt("playersLevelGuns"));
-			Assert.Equal(0, PlayerPrefs.GetInt("playerCoins", -1));
+			Assert.Equal(50, PlayerPrefs.GetInt("playerCoins", -1));
 
 			stats.UpdatePlayerComponents();
 			var car = Play.Find("Cars/PlayerCarBasic");
@@ -386,6 +388,7 @@ public class StoreTests
 		using (var play = new Play(p => PlayerPrefs.SetInt("playersLevelGuns", 2)))
 		{
 			var stats = RaceStats(play);
+			Assert.Equal(100, stats.CurrentCoinsNumber);
 			Assert.False(stats.isStatHasMaximumLevel(StatsNames.Guns));
 			Assert.Equal(250f, stats.GetCostForStatLevel(StatsNames.Guns, 2));
 			Assert.Equal(-1f, stats.GetCostForStatLevel(StatsNames.Guns, 4));
