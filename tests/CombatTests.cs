@@ -1,4 +1,4 @@
-// Weapons, damage, bonuses, freeze and nitro (issue 7), played in the host's race (Asphalt2): cars
+// Weapons, damage, bonuses, freeze and nitro, played in the host's race (Asphalt2): cars
 // are placed with `move`, and cars, bullets, rockets, orbs and bonuses meet in the physics step.
 using System.Collections.Generic;
 using System.Globalization;

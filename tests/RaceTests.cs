@@ -1,4 +1,4 @@
-// Issue 6: a race in Asphalt2 played through the host, from the countdown to the results.
+// A race in Asphalt2 played through the host, from the countdown to the results.
 using System.Globalization;
 using System.IO;
 using System.Linq;
