@@ -20,13 +20,13 @@ public class CarHealth : MonoBehaviour
 			this.hitEmitter = this.hitEffect.GetComponent<ParticleEmitter>();
 			this.hitEmitter.emit = false;
 		}
-		GameObject gameObject = GameObject.Find("UIPanel - 2D UI");
-		if (gameObject != null)
+		GameObject uiPanel = GameObject.Find("UIPanel - 2D UI");
+		if (uiPanel != null)
 		{
-			GameObject gameObject2 = UnityEngine.Object.Instantiate(this.healthbarPrefab, Vector3.zero, Quaternion.identity) as GameObject;
-			this.healthBar = gameObject2.GetComponent<UnitHUD>();
-			this.healthBarSlider = gameObject2.GetComponent<UISlider>();
-			gameObject2.transform.parent = gameObject.transform;
+			GameObject healthBarObject = UnityEngine.Object.Instantiate(this.healthbarPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			this.healthBar = healthBarObject.GetComponent<UnitHUD>();
+			this.healthBarSlider = healthBarObject.GetComponent<UISlider>();
+			healthBarObject.transform.parent = uiPanel.transform;
 			this.healthBar.target = base.gameObject.transform;
 		}
 		this.UpdateHealthBArProgress(this.HP_CUR / this.HP_MAX);
@@ -58,10 +58,10 @@ public class CarHealth : MonoBehaviour
 			this.lastGunFireTime = Time.time;
 			NotificationCenter.DefaultCenter.PostNotification(this, this.GunFireWarningNotification);
 		}
-		float num = UnityEngine.Random.value;
-		if (num > 0.5f)
+		float roll = UnityEngine.Random.value;
+		if (roll > 0.5f)
 		{
-			if (num > 0.75f && this.soundController != null)
+			if (roll > 0.75f && this.soundController != null)
 			{
 				this.soundController.PlayRicochetSound();
 			}
@@ -103,8 +103,8 @@ public class CarHealth : MonoBehaviour
 			return;
 		}
 		this.ShowHealthBar();
-		float num = damage / 100f * this.DAMAGE_DEFLECTION_PERSENT;
-		damage -= num;
+		float deflectedDamage = damage / 100f * this.DAMAGE_DEFLECTION_PERSENT;
+		damage -= deflectedDamage;
 		if (damage < 0f)
 		{
 			damage = 0f;
@@ -123,8 +123,8 @@ public class CarHealth : MonoBehaviour
 
 	public void RepairPersents(int persents)
 	{
-		float num = this.HP_MAX / 100f * (float)persents;
-		this.HP_CUR += num;
+		float repairAmount = this.HP_MAX / 100f * persents;
+		this.HP_CUR += repairAmount;
 		if (this.HP_CUR > this.HP_MAX)
 		{
 			this.HP_CUR = this.HP_MAX;
@@ -152,11 +152,11 @@ public class CarHealth : MonoBehaviour
 		{
 			return;
 		}
-		GameObject objectForType = ObjectPool.instance.GetObjectForType(this.explosionEffectName, false);
-		if (objectForType != null)
+		GameObject explosion = ObjectPool.instance.GetObjectForType(this.explosionEffectName, false);
+		if (explosion != null)
 		{
-			objectForType.transform.position = base.transform.position;
-			objectForType.transform.parent = base.transform;
+			explosion.transform.position = base.transform.position;
+			explosion.transform.parent = base.transform;
 		}
 	}
 

@@ -117,15 +117,14 @@ public class CarSettingsController : MonoBehaviour
 
 	private void SetSliderProgress(UISlider slider, float current, float min, float max)
 	{
-		float num = max - min;
-		float num2 = current / (num / 100f) / 100f;
-		slider.sliderValue = num2;
+		float range = max - min;
+		slider.sliderValue = current / (range / 100f) / 100f;
 	}
 
 	private float SliderToValue(float sliderValue, float min, float max)
 	{
-		float num = max - min;
-		return min + num * sliderValue;
+		float range = max - min;
+		return min + range * sliderValue;
 	}
 
 	private void UpdateLabel(UILabel label, float result)

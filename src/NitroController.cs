@@ -49,40 +49,40 @@ public class NitroController : MonoBehaviour
 		if (this.AutoNitroTimer > 0f)
 		{
 			this.AutoNitroTimer -= Time.deltaTime;
-			float num = this.AutoNitroTime / 2f;
-			float num2 = 0f;
-			if (this.AutoNitroTimer >= num)
+			float halfTime = this.AutoNitroTime / 2f;
+			float rampCoeff = 0f;
+			if (this.AutoNitroTimer >= halfTime)
 			{
-				num2 = 1f - (this.AutoNitroTimer - num) / num;
+				rampCoeff = 1f - (this.AutoNitroTimer - halfTime) / halfTime;
 			}
 			else
 			{
-				num2 = 1f - (num - this.AutoNitroTimer) / num;
+				rampCoeff = 1f - (halfTime - this.AutoNitroTimer) / halfTime;
 			}
-			if (num2 > 1f)
+			if (rampCoeff > 1f)
 			{
-				num2 = 1f;
+				rampCoeff = 1f;
 			}
-			if (num2 < 0f)
+			if (rampCoeff < 0f)
 			{
-				num2 = 0f;
+				rampCoeff = 0f;
 			}
 			if (this.isPlayer)
 			{
 				this.indicator.sliderValue = this.AutoNitroTimer / this.AutoNitroTime;
-				float num3 = this.playerCar.carSpeed / (this.playerCar.maxSpeed * 0.5f);
-				if (num3 < 0f)
+				float speedRatio = this.playerCar.carSpeed / (this.playerCar.maxSpeed * 0.5f);
+				if (speedRatio < 0f)
 				{
-					num3 = 0f;
+					speedRatio = 0f;
 				}
-				if (num3 > 1f)
+				if (speedRatio > 1f)
 				{
-					num3 = 1f;
+					speedRatio = 1f;
 				}
 			}
 			if (!this.playerCar.ControlledByPlayer)
 			{
-				this.playerCar.dragCoeffMultiplayer = 1f + this.gravityAddition * num2;
+				this.playerCar.dragCoeffMultiplayer = 1f + this.gravityAddition * rampCoeff;
 				return;
 			}
 		}
