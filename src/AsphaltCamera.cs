@@ -187,7 +187,7 @@ public class AsphaltCamera : MonoBehaviour
 
         currentUp = Vector3.Slerp(currentUp, tempUp, Time.deltaTime*zRotationSpeed); 
         if(Vector3.Angle(target.up, Vector3.up) > 0.0)
-            currentUp = Vector3.Slerp(currentUp, Vector2.up, Time.deltaTime*zRotationSpeed);
+            currentUp = Vector3.Slerp(currentUp, Vector3.up, Time.deltaTime*zRotationSpeed);
 
         transform.LookAt(target.position + targetOffset, currentUp);
     }

@@ -276,7 +276,7 @@ public class RocketLauncher : MonoBehaviour {
 		
 		Debug.Log("Launching missile");
 		
-		GameObject view=targetGO.transform.parent.gameObject as GameObject;
+		GameObject view=targetGO.transform.parent.gameObject;
 			
 		if(view != null){
 			GameObject projGO = ObjectPool.instance.GetObjectForType("HomingMissile", false);

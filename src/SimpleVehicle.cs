@@ -143,7 +143,7 @@ public class SimpleVehicle : MonoBehaviour {
         if (ControlledByPlayer) {
             dragCoeff = getAffectedParameterValue(1,(int)dragCoeff);
             mobileStearingCoeff += getAffectedParameterValue(2,0);
-            EngineTorque = (float)getAffectedParameterValue(0,(int)EngineTorque);
+            EngineTorque = getAffectedParameterValue(0,(int)EngineTorque);
         }
         if (settingsController != null) {
             settingsController.CarHaveStarted();

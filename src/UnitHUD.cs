@@ -74,7 +74,7 @@ public class UnitHUD : MonoBehaviour
 		bool isOnScreen = IsOnScreen();
 		if(isOnScreen) {
 			float realDistance = Vector3.Distance(target.transform.position, mGameCam.transform.position);
-			alpha = 1.0f - ((float) realDistance) / maxDistance;
+			alpha = 1.0f - realDistance / maxDistance;
 			if(alpha < 0.25f) {
 				alpha = 0.25f;
 			}
@@ -94,10 +94,10 @@ public class UnitHUD : MonoBehaviour
 			if(slider.sliderValue != previousSliderValue) {
 				previousSliderValue = slider.sliderValue;
 				if(slider.sliderValue >= 0.5f) {
-					foreground.color = Color.Lerp(orangeColor, Color.white, ((float) previousSliderValue - 0.5f )/ 0.5f);
+					foreground.color = Color.Lerp(orangeColor, Color.white, (previousSliderValue - 0.5f )/ 0.5f);
 				}
 				else {
-					foreground.color = Color.Lerp(Color.white, orangeColor, ((float)previousSliderValue) / 0.5f);
+					foreground.color = Color.Lerp(Color.white, orangeColor, previousSliderValue / 0.5f);
 				}
 			}
 			Vector3 pos1 = target.position;
