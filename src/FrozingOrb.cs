@@ -26,9 +26,9 @@ public class FrozingOrb : MonoBehaviour {
 
 	void OnTriggerEnter(Collider other) {
 		Transform parentTransform = other.transform.parent;
-		GameObject versionGameObject = parentTransform != null ? parentTransform.gameObject : null;
-		if(versionGameObject != null) {
-			if(versionGameObject.gameObject.GetInstanceID() == parentID) {
+		GameObject parentObject = parentTransform != null ? parentTransform.gameObject : null;
+		if(parentObject != null) {
+			if(parentObject.gameObject.GetInstanceID() == parentID) {
 				return;
 			}
 			other.gameObject.SendMessageUpwards("FreezeForSeconds",

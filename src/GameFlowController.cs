@@ -631,12 +631,12 @@ public class GameFlowController : MonoBehaviour
     public void SetPlayerHasWonLastRace(bool hasWon)
     {
         // Stored as 1 for a win and 0 otherwise.
-        int winCount = 1;
+        int hasWonValue = 1;
         if (!hasWon)
         {
-            winCount = 0;
+            hasWonValue = 0;
         }
-        PlayerPrefs.SetInt("PlayerHasWonLastRace", winCount);
+        PlayerPrefs.SetInt("PlayerHasWonLastRace", hasWonValue);
     }
 
     private void ShowPauseMenu()

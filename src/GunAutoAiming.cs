@@ -155,7 +155,7 @@ public class GunAutoAiming : MonoBehaviour
 	}
 	
 	protected float AimAhead (Vector3 delta, Vector3 vr, float muzzleV) {
-		float targetMoveAngle;
+		float interceptTime;
  
 		float a = Vector3.Dot(vr,vr) - muzzleV*muzzleV;
 		float b = 2f*Vector3.Dot(vr, delta);
@@ -164,16 +164,16 @@ public class GunAutoAiming : MonoBehaviour
 		float det = b*b - 4f*a*c;
 		if( det > 0f )
 		{
-			targetMoveAngle = 2f * c / (Mathf.Sqrt(det) - b);
+			interceptTime = 2f * c / (Mathf.Sqrt(det) - b);
 		}
 		else
 		{
 		     //enemy is impossible to hit even if he's coming towards us
-			targetMoveAngle = -1;
+			interceptTime = -1;
 		}
 
 		
-		return targetMoveAngle;
+		return interceptTime;
 	}
 	
 	

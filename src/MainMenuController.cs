@@ -47,9 +47,9 @@ public class MainMenuController : MonoBehaviour
 		NotificationCenter.DefaultCenter.AddObserver(this, "userClosedAdsInMainMenu");
 		NotificationCenter.DefaultCenter.AddObserver(this, "noMoreAdsWillBeShownInMainMenu");
 		
-		string GetCarVal = "InCollectionCar1";
+		string firstCarKey = "InCollectionCar1";
 		// Marks the first car as in the collection on every start, even if prefs were cleared.
-		PlayerPrefs.SetString(GetCarVal, "True");
+		PlayerPrefs.SetString(firstCarKey, "True");
 	}
 
 	void OnApplicationQuit() 

@@ -12,9 +12,9 @@ public class Nitro : BasicBonus
 
     public override void FireEffect(GameObject targetGO)
     {
-        var parentGo = targetGO.transform.parent.parent;
+        var carRoot = targetGO.transform.parent.parent;
         
-        SimpleVehicle sv = parentGo.GetComponent<SimpleVehicle>();
+        SimpleVehicle sv = carRoot.GetComponent<SimpleVehicle>();
         if (sv == null)
         {
             return;
@@ -23,7 +23,7 @@ public class Nitro : BasicBonus
         // check if ownerGO is player (ManualNitro) or bot (AutoNitro)
         if (!sv.ControlledByPlayer)
         {
-            NitroController nc = (NitroController)parentGo.GetComponent("NitroController");
+            NitroController nc = (NitroController)carRoot.GetComponent("NitroController");
             if (nc != null)
             {
                 nc.AutoNitroStart();
@@ -31,7 +31,7 @@ public class Nitro : BasicBonus
         }
         else
         {
-            ManualNitro mn = (ManualNitro)parentGo.GetComponent("ManualNitro");
+            ManualNitro mn = (ManualNitro)carRoot.GetComponent("ManualNitro");
             if (mn != null)
             {
                 mn.RegeneratePersents(playerRegenerationPersents);

@@ -297,10 +297,10 @@ public class SimpleVehicle : MonoBehaviour {
     }
 	void GetCars () {
 		cars = new List<Transform>();
-		Transform[] wps = carsContainer.GetComponentsInChildren<Transform>();
-		foreach (Transform wp in wps) {
-			if (wp != carsContainer.transform && wp != transform && wp.rigidbody != null) {
-				cars.Add(wp);
+		Transform[] carTransforms = carsContainer.GetComponentsInChildren<Transform>();
+		foreach (Transform car in carTransforms) {
+			if (car != carsContainer.transform && car != transform && car.rigidbody != null) {
+				cars.Add(car);
 			}
 		}
 	}
@@ -624,14 +624,14 @@ public class SimpleVehicle : MonoBehaviour {
         }
         int wp = PreviousWPIndex();
         estimateDistance = currentLap * 100000+ wp * 1000 + distanceFromPreviousWP;
-        int curVehInd = 0;
+        int notAheadCount = 0;
         for (int i = 0; i < trackData.vehicles.Count; i++) {
             SimpleVehicle veh = trackData.vehicles[i];
             if ((veh != this) && (veh.estimateDistance <= estimateDistance)) {
-                curVehInd+= 1;
+                notAheadCount+= 1;
             }
         }
-        currentPlaceOnTheTrack = trackData.vehicles.Count - curVehInd;
+        currentPlaceOnTheTrack = trackData.vehicles.Count - notAheadCount;
     }
 
     public void Finish () {
@@ -859,15 +859,15 @@ public class SimpleVehicle : MonoBehaviour {
 			FrontLeftWheel.steerAngle+= normalizationValue;
 			FrontRightWheel.steerAngle+= normalizationValue;
 		}
-        float newOldStearingValue = FrontLeftWheel.steerAngle;
+        float newStearingValue = FrontLeftWheel.steerAngle;
         if (leftNormalization) {
-            if (newOldStearingValue < 0) {
+            if (newStearingValue < 0) {
                 FrontLeftWheel.steerAngle = 0;
                 FrontRightWheel.steerAngle = 0;
             }
         } else {
             if (rightNormalization) {
-                if (newOldStearingValue > 0) {
+                if (newStearingValue > 0) {
                     FrontLeftWheel.steerAngle = 0;
                     FrontRightWheel.steerAngle = 0;
                 }
@@ -1008,21 +1008,21 @@ public class SimpleVehicle : MonoBehaviour {
 		return nextIndex;
 	}
 	public int PreviousWPIndex () {
-		int currIndex = 0;
+		int prevIndex = 0;
 		if (currentWaypoint == 0) {
 			if (trackData.waypoints.Count > 0) {
-				currIndex = trackData.waypoints.Count-1;
+				prevIndex = trackData.waypoints.Count-1;
 			} else {
-				currIndex = 0;
+				prevIndex = 0;
 			}
 		} else {
 			if (trackData.waypoints.Count > 0) {
-				currIndex = currentWaypoint-1;
+				prevIndex = currentWaypoint-1;
 			} else {
-				currIndex = 0;
+				prevIndex = 0;
 			}
 		}
-		return currIndex;
+		return prevIndex;
 	}
     public void Blink () {
         StartCoroutine("Blinking",1.0f);

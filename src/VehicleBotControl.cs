@@ -623,7 +623,7 @@ public class VehicleBotControl : MonoBehaviour
     {
         float mySpeed = rigidbody.velocity.magnitude;
         frontDist = Mathf.Infinity;
-        var bonusDist = Mathf.Infinity;
+        var overtakeCandidateDist = Mathf.Infinity;
 
         nearColLeftFront = false;
         nearColRightFront = false;
@@ -666,15 +666,15 @@ public class VehicleBotControl : MonoBehaviour
             if (n.z > 5 && Mathf.Abs(n.x) > 3)
             {
 
-                if (overtakeCandidat != null && dist < bonusDist)
+                if (overtakeCandidat != null && dist < overtakeCandidateDist)
                 {
-                    bonusDist = dist;
+                    overtakeCandidateDist = dist;
                     overtakeCandidat = car;
                 }
                 else if (overtakeCandidat == null)
                 {
                     overtakeCandidat = car;
-                    bonusDist = dist;
+                    overtakeCandidateDist = dist;
                 }
             }
 
