@@ -37,8 +37,8 @@ public class GunAutoAiming : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		GameObject TrackData = GameObject.Find("TrackData");
-		trackData = TrackData.GetComponent<TrackData>();
+		GameObject trackDataGO = GameObject.Find("TrackData");
+		trackData = trackDataGO.GetComponent<TrackData>();
 		
 		thisTransform = transform;
 		

@@ -18,7 +18,7 @@ public class MybuttonTween : MonoBehaviour {
 	public Vector3 ArrowDir1;
 	public Vector3 ArrowDir2;
 	private int r=0;
-	private bool Ar=false;
+	private bool isArrowMoving=false;
 			// Use this for initialization
 	void Start () {
 		// Buttons slide in on their own only in the MainMenu scene.
@@ -29,7 +29,7 @@ public class MybuttonTween : MonoBehaviour {
 	}
 	// Update is called once per frame
 	void Update () {
-		if(Ar){
+		if(isArrowMoving){
 			arTimer+=Time.deltaTime;
 			if(arTimer>=0.5f){
 				// The timer resets to 0 rather than subtracting 0.5, so any time beyond the
@@ -91,8 +91,8 @@ public class MybuttonTween : MonoBehaviour {
 		
 	}
 	
-	public void arrowCome(bool Dec){
-		Ar=Dec;
+	public void arrowCome(bool moving){
+		isArrowMoving=moving;
 	}
 	
 }

@@ -12,8 +12,8 @@ private bool Move;
 	void Update () {
 	}
 	
-	public void MyText(string abc){
-		MyLabel.text=abc;
+	public void MyText(string message){
+		MyLabel.text=message;
 		Move=true;
 		Invoke("Disapear",1);
 	}

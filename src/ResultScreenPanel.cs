@@ -71,25 +71,25 @@ public class ResultScreenPanel : MonoBehaviour {
 			int place = sv.currentPlaceOnTheTrack; 
 
 			// currentPlaceOnTheTrack is 1-based: place 1 writes Entries[0].
-			UILabel name = Entries[place - 1].name;
-			UILabel number = Entries[place - 1].number;
+			UILabel nameLabel = Entries[place - 1].name;
+			UILabel numberLabel = Entries[place - 1].number;
 			
-				name.text = sv.nickName;
+				nameLabel.text = sv.nickName;
 			if (sv.showSpeed) {
 				playerPlace = place;
 			}
 					
 			if (place > 1) {
-					name.color = commonColor;	
-					number.color = commonColor;	
+					nameLabel.color = commonColor;	
+					numberLabel.color = commonColor;	
 		
 				if (sv.showSpeed) {
-					name.color = playerColor;	
-					number.color = playerColor;	
+					nameLabel.color = playerColor;	
+					numberLabel.color = playerColor;	
 				} else {
 					
-					name.color = commonColor;	
-					number.color = commonColor;	
+					nameLabel.color = commonColor;	
+					numberLabel.color = commonColor;	
 				}	
 			}
 		}

@@ -11,12 +11,12 @@ public class TakeScreenshot : MonoBehaviour {
 	
 	void Update () {
 		if (Input.GetKeyDown("l")){
-			string name;
+			string fileName;
 			do {
 				screenshotCount++;
-				name = "screenshot" + screenshotCount + ".png"; 
-			} while (File.Exists(name));
-			Application.CaptureScreenshot(name);
+				fileName = "screenshot" + screenshotCount + ".png"; 
+			} while (File.Exists(fileName));
+			Application.CaptureScreenshot(fileName);
 		}
 	}
 }

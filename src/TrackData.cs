@@ -44,8 +44,8 @@ public class TrackData : MonoBehaviour {
 		carsHealths = new List<CarHealth>();
 		// Searches all descendants, not just direct children, and returns the container's own
 		// transform as well.
-		Component[] cs = carsContainer.GetComponentsInChildren<Transform>();
-		foreach (Transform sceneObject in cs) {
+		Component[] carTransforms = carsContainer.GetComponentsInChildren<Transform>();
+		foreach (Transform sceneObject in carTransforms) {
 			if (sceneObject != carsContainer.transform && sceneObject != player && sceneObject.rigidbody != null) {
 				cars.Add(sceneObject);
 				// cars, vehicles and carsHealths are filled together, so one index picks the same
@@ -124,11 +124,11 @@ public class TrackData : MonoBehaviour {
 	public int NearestForwardWPIndex(Vector3 toPosition) {
 		// Needs at least one waypoint, because -1 would index out of range.
 		int result = nearestWPIndex(toPosition);
-		Transform fo = waypoints[result];
+		Transform nearestWaypoint = waypoints[result];
 		
 		// A position still behind its nearest waypoint has that waypoint ahead, so it is kept.
 		// Otherwise the waypoint has been passed and the next one is used.
-		if (isPositionBeforeTransform(toPosition, fo)) {
+		if (isPositionBeforeTransform(toPosition, nearestWaypoint)) {
 			return result;
 		} else {
 			return NextWPIndex(result);

@@ -123,11 +123,11 @@ public class UnitHUD : MonoBehaviour
 	public bool IsOnScreen() {
 		bool returnValue = false;
 
-		Vector3 aux = mGameCam.WorldToViewportPoint(target.position);
+		Vector3 viewportPoint = mGameCam.WorldToViewportPoint(target.position);
 
-		returnValue = (aux.z > 5.0f && aux.z < maxDistance &&
-		    aux.x >0f && aux.x < 1f &&
-		    aux.y >0f && aux.y < 1f);
+		returnValue = (viewportPoint.z > 5.0f && viewportPoint.z < maxDistance &&
+		    viewportPoint.x >0f && viewportPoint.x < 1f &&
+		    viewportPoint.y >0f && viewportPoint.y < 1f);
 
 		return returnValue;
 	}

@@ -63,8 +63,8 @@ public class VehicleBotControl : MonoBehaviour
 
     private void Start()
     {
-        var ben = GameObject.Find("TrackData");
-        trackData = ben.GetComponent<TrackData>();
+        var trackDataGO = GameObject.Find("TrackData");
+        trackData = trackDataGO.GetComponent<TrackData>();
         health = gameObject.GetComponent<CarHealth>();
 
         GetCars();
@@ -585,14 +585,14 @@ public class VehicleBotControl : MonoBehaviour
 
     private Vector3 getRightStearingDirectionVector()
     {
-        var pot = frontPoint.position + transform.forward * turningCheckFrontDist + transform.right * turningCheckSideDist - frontPoint.position;
-        return pot;
+        var direction = frontPoint.position + transform.forward * turningCheckFrontDist + transform.right * turningCheckSideDist - frontPoint.position;
+        return direction;
     }
 
     private Vector3 getLeftStearingDirectionVector()
     {
-        var pot = frontPoint.position + transform.forward * turningCheckFrontDist - transform.right * turningCheckSideDist - frontPoint.position;
-        return pot;
+        var direction = frontPoint.position + transform.forward * turningCheckFrontDist - transform.right * turningCheckSideDist - frontPoint.position;
+        return direction;
     }
 
     private bool CanSteerInDirection(Vector3 direction, float dist)
@@ -647,23 +647,23 @@ public class VehicleBotControl : MonoBehaviour
             {
                 break;
             }
-            Vector3 n = transform.InverseTransformPoint(new Vector3(car.position.x, car.position.y, car.position.z));
+            Vector3 localCoords = transform.InverseTransformPoint(new Vector3(car.position.x, car.position.y, car.position.z));
             var dist = Vector3.Distance(transform.position, car.transform.position);
 
             var otherSpeed = car.rigidbody.velocity.magnitude;
 
 
-            if (n.x < 0 && n.z < 10 && dist < 25)
+            if (localCoords.x < 0 && localCoords.z < 10 && dist < 25)
             {
                 sideLeftColTransform = car;
             }
 
-            if (n.x > 0 && n.z < 10 && dist < 25)
+            if (localCoords.x > 0 && localCoords.z < 10 && dist < 25)
             {
                 sideRightColTransform = car;
             }
 
-            if (n.z > 5 && Mathf.Abs(n.x) > 3)
+            if (localCoords.z > 5 && Mathf.Abs(localCoords.x) > 3)
             {
 
                 if (overtakeCandidat != null && dist < overtakeCandidateDist)
@@ -680,19 +680,19 @@ public class VehicleBotControl : MonoBehaviour
 
             if (dist < frontDistThrashold)
             {
-                if (n.z >= 0)
+                if (localCoords.z >= 0)
                 {
                     if (dist < frontDist)
                     {
                         frontDist = dist;
                         nearColLeftFront = nearColRightFront = nearColStraightFront = false;
                         frontColTransform = frontRightColTransform = frontLeftColTransform = null;
-                        if (n.x < -nearCollFrontWidth)
+                        if (localCoords.x < -nearCollFrontWidth)
                         {
                             nearColLeftFront = true;
                             frontLeftColTransform = car;
                         }
-                        else if (n.x > nearCollFrontWidth)
+                        else if (localCoords.x > nearCollFrontWidth)
                         {
                             nearColRightFront = true;
 
@@ -709,13 +709,13 @@ public class VehicleBotControl : MonoBehaviour
                 {
                     if (dist < nearStateRadius)
                     {
-                        if (n.x < -nearCollFrontWidth)
+                        if (localCoords.x < -nearCollFrontWidth)
                         {
                             nearColLeftBack = true;
                         }
                         else
                         {
-                            if (n.x > nearCollFrontWidth)
+                            if (localCoords.x > nearCollFrontWidth)
                             {
                                 nearColRightBack = true;
                             }
