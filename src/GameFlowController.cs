@@ -215,8 +215,8 @@ public class GameFlowController : MonoBehaviour
     private void GetCars()
     {
         cars = new List<SimpleVehicle>();
-        var cs = carsContainer.GetComponentsInChildren<SimpleVehicle>();
-        foreach (var car in cs)
+        var vehicles = carsContainer.GetComponentsInChildren<SimpleVehicle>();
+        foreach (var car in vehicles)
         {
             cars.Add(car);
             // The last player-controlled car found becomes playerVehicle. UpdatePlayerPlaceLabel

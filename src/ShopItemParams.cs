@@ -90,12 +90,12 @@ public class ShopItemParams : MonoBehaviour {
 
 	bool isAllreadyActivated() {
 		if(PlayerPrefs.HasKey(playerPrefsPrefix+itemName+"Activated")) {
-			int tmpVar = PlayerPrefs.GetInt(playerPrefsPrefix+itemName+"Activated");
-			Debug.Log("Key "+playerPrefsPrefix+itemName+"Activated"+" is "+tmpVar);
+			int savedState = PlayerPrefs.GetInt(playerPrefsPrefix+itemName+"Activated");
+			Debug.Log("Key "+playerPrefsPrefix+itemName+"Activated"+" is "+savedState);
 			// Any stored value other than 0 or 1 reads as not activated.
-			if(tmpVar==0) {
+			if(savedState==0) {
 				return false;
-			} else if(tmpVar==1) {
+			} else if(savedState==1) {
 				return true;
 			}
 		}
@@ -103,10 +103,10 @@ public class ShopItemParams : MonoBehaviour {
 	}
 	
 	void SaveStateInPlayerPrefs() {
-		int tmpVar = 0;
+		int savedState = 0;
 		if(isActivated) {
-			tmpVar=1;
+			savedState=1;
 		}
-		PlayerPrefs.SetInt(playerPrefsPrefix+itemName+"Activated", tmpVar);
+		PlayerPrefs.SetInt(playerPrefsPrefix+itemName+"Activated", savedState);
 	}
 }
